@@ -1,0 +1,20 @@
+using System;
+
+using VELTETOR.BaseDiff.MetadataExplorer.Model.Types;
+
+namespace VELTETOR.BaseDiff.ScriptGenerator.AiAssist.Dialect;
+
+/// <summary>
+/// Maps the two translation directions to a target dialect; any other enum value throws
+/// ArgumentOutOfRangeException.
+/// </summary>
+public static class SqlDialectTranslationTargets
+{
+    public static DatabaseType GetTargetDialect(SqlDialectTranslation target) =>
+        target switch
+        {
+            SqlDialectTranslation.ToPostgreSql => DatabaseType.PostgreSql,
+            SqlDialectTranslation.ToMssql => DatabaseType.Mssql,
+            _ => throw new ArgumentOutOfRangeException(nameof(target), target, null),
+        };
+}
