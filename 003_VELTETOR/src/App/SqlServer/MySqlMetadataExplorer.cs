@@ -464,8 +464,8 @@ namespace App.SqlServer
             {
                 string schemaName = sqlDataReader.GetString(0);
                 string routineName = sqlDataReader.GetString(1);
-                string? argumentTypes = sqlDataReader.IsDBNull(2) ? Constants.EMPTY_STRING : sqlDataReader.GetString(2);
-                string? outputType = sqlDataReader.IsDBNull(3) ? Constants.EMPTY_STRING : sqlDataReader.GetString(3);
+                string? argumentTypes = sqlDataReader.IsDBNull(2) ? string.Empty : sqlDataReader.GetString(2);
+                string? outputType = sqlDataReader.IsDBNull(3) ? string.Empty : sqlDataReader.GetString(3);
                 string definition = sqlDataReader.GetString(4);                
 
                 functionMetadataList.Add(new FunctionMetadata(this, schemaName, routineName, argumentTypes, outputType, definition));
@@ -502,7 +502,7 @@ namespace App.SqlServer
             {
                 string schemaName = sqlDataReader.GetString(0);
                 string routineName = sqlDataReader.GetString(1);
-                string? argumentTypes = sqlDataReader.IsDBNull(2) ? Constants.EMPTY_STRING : sqlDataReader.GetString(2);
+                string? argumentTypes = sqlDataReader.IsDBNull(2) ? string.Empty : sqlDataReader.GetString(2);
                 string? definition = sqlDataReader.IsDBNull(3) ? null : sqlDataReader.GetString(3);         
                
 
@@ -537,7 +537,7 @@ namespace App.SqlServer
             {
                 string schemaName = sqlDataReader.GetString(0);
                 string viewName = sqlDataReader.GetString(1);
-                string? definition = sqlDataReader.IsDBNull(2) ? Constants.EMPTY_STRING : sqlDataReader.GetString(2);
+                string? definition = sqlDataReader.IsDBNull(2) ? string.Empty : sqlDataReader.GetString(2);
                 
                 viewMetadataList.Add(new ViewMetadata(this, schemaName, viewName, definition));
             }
@@ -798,7 +798,7 @@ namespace App.SqlServer
         {            
             StringBuilder generalStringBuilder = new();
             StringBuilder updateScriptStringBuilder = new();
-            string tableName = GetTableFullname(table, withQuotes: true)!;
+            string tableName = GetTableFullname(table, useQuotes: true)!;
             string columnSpec;
 
             // When SkipObjectExistenceCheck is set, the condition is null and interpolates as
@@ -839,7 +839,7 @@ namespace App.SqlServer
             if (table.Constraints.Count > 0)
             {
                 generalStringBuilder.AppendLine("");
-                generalStringBuilder.AppendLine($"-- {CONSTRAINTS}");
+                generalStringBuilder.AppendLine($"-- {_CONSTRAINTS_KEY}");
                 generalStringBuilder.AppendLine("");
 
                 // Primary keys are skipped here because they were already declared inside CREATE
@@ -854,7 +854,7 @@ namespace App.SqlServer
             if (table.Indexes.Count > 0)
             {
                 generalStringBuilder.AppendLine("");
-                generalStringBuilder.AppendLine($"-- {INDEXES}");
+                generalStringBuilder.AppendLine($"-- {_INDEXES_KEY}");
                 generalStringBuilder.AppendLine("");
 
                 foreach (IndexMetadata index in table.Indexes)
@@ -867,7 +867,7 @@ namespace App.SqlServer
             if (table.Triggers.Count > 0)
             {
                 generalStringBuilder.AppendLine("");
-                generalStringBuilder.AppendLine($"-- {TRIGGERS}");
+                generalStringBuilder.AppendLine($"-- {_TRIGGERS_KEY}");
                 generalStringBuilder.AppendLine("");
 
                 foreach (TriggerMetadata trigger in table.Triggers)
@@ -890,7 +890,7 @@ namespace App.SqlServer
         {            
             StringBuilder generalStringBuilder = new();
             StringBuilder updateScriptStringBuilder = new();
-            string tableName = GetTableFullname(table, withQuotes: true)!;
+            string tableName = GetTableFullname(table, useQuotes: true)!;
             string columnSpec;
 
             generalStringBuilder.AppendLine($"CREATE TABLE {this.GetNotExistsCondition()} {tableName} (");
@@ -932,7 +932,7 @@ namespace App.SqlServer
             if (table.Columns.Count > 0)
             {
                 generalStringBuilder.AppendLine("");
-                generalStringBuilder.AppendLine($"-- {COLUMNS}");
+                generalStringBuilder.AppendLine($"-- {_COLUMNS_KEY}");
                 generalStringBuilder.AppendLine("");
 
                 foreach (ColumnMetadata column in table.Columns)
@@ -946,7 +946,7 @@ namespace App.SqlServer
             if (table.Constraints.Count > 0)
             {
                 generalStringBuilder.AppendLine("");
-                generalStringBuilder.AppendLine($"-- {CONSTRAINTS}");
+                generalStringBuilder.AppendLine($"-- {_CONSTRAINTS_KEY}");
                 generalStringBuilder.AppendLine("");
 
                 foreach (ConstraintMetadata constraint in table.Constraints)
@@ -959,7 +959,7 @@ namespace App.SqlServer
             if (table.Indexes.Count > 0)
             {
                 generalStringBuilder.AppendLine("");
-                generalStringBuilder.AppendLine($"-- {INDEXES}");
+                generalStringBuilder.AppendLine($"-- {_INDEXES_KEY}");
                 generalStringBuilder.AppendLine("");
 
                 foreach (IndexMetadata index in table.Indexes)
@@ -972,7 +972,7 @@ namespace App.SqlServer
             if (table.Triggers.Count > 0)
             {
                 generalStringBuilder.AppendLine("");
-                generalStringBuilder.AppendLine($"-- {TRIGGERS}");
+                generalStringBuilder.AppendLine($"-- {_TRIGGERS_KEY}");
                 generalStringBuilder.AppendLine("");
 
                 foreach (TriggerMetadata trigger in table.Triggers)
@@ -995,14 +995,14 @@ namespace App.SqlServer
         public override string GenerateDropScript(TableMetadata table)
         {
             StringBuilder stringBuilder = new();
-            string tableName = GetTableFullname(table, withQuotes: true)!;
+            string tableName = GetTableFullname(table, useQuotes: true)!;
 
             // Drops are written in this order: triggers, indexes, constraints, columns, and the
             // table last.
             if (table.Triggers.Count > 0)
             {
                 stringBuilder.AppendLine("");
-                stringBuilder.AppendLine($"-- {TRIGGERS}");
+                stringBuilder.AppendLine($"-- {_TRIGGERS_KEY}");
                 stringBuilder.AppendLine("");
 
                 foreach (TriggerMetadata trigger in table.Triggers)
@@ -1018,7 +1018,7 @@ namespace App.SqlServer
                 if(table.Indexes.Any(i => !i.IsPrimaryKey))
                 {
                     stringBuilder.AppendLine("");
-                    stringBuilder.AppendLine($"-- {INDEXES}");
+                    stringBuilder.AppendLine($"-- {_INDEXES_KEY}");
                     stringBuilder.AppendLine("");
                 }
 
@@ -1036,7 +1036,7 @@ namespace App.SqlServer
                 if (table.Constraints.Any(c => c.ConstraintType != PRIMARY_KEY))
                 {
                     stringBuilder.AppendLine("");
-                    stringBuilder.AppendLine($"-- {CONSTRAINTS}");
+                    stringBuilder.AppendLine($"-- {_CONSTRAINTS_KEY}");
                     stringBuilder.AppendLine("");
                 }
 
@@ -1052,7 +1052,7 @@ namespace App.SqlServer
                 if (table.Columns.Any(c => !c.IsPrimaryKey))
                 {
                     stringBuilder.AppendLine("");
-                    stringBuilder.AppendLine($"-- {COLUMNS}");
+                    stringBuilder.AppendLine($"-- {_COLUMNS_KEY}");
                     stringBuilder.AppendLine("");
                 }
 
@@ -1069,7 +1069,7 @@ namespace App.SqlServer
             updateScriptStringBuilder.Append($"DROP TABLE {this.GetExistsCondition()} {tableName};");
 
             stringBuilder.AppendLine("");
-            stringBuilder.AppendLine($"-- {TABLES}");
+            stringBuilder.AppendLine($"-- {_TABLES_KEY}");
             stringBuilder.AppendLine("");
             stringBuilder.Append(updateScriptStringBuilder);
 
@@ -1087,7 +1087,7 @@ namespace App.SqlServer
         public override string GenerateRenameScript(TableMetadata table, string newTableName)
         {
             StringBuilder stringBuilder = new();
-            string tableName = GetTableFullname(table, withQuotes: true)!;
+            string tableName = GetTableFullname(table, useQuotes: true)!;
 
             #region comment
             // The comment shows the old and new name, and the new name keeps the table's schema.
@@ -1120,7 +1120,7 @@ namespace App.SqlServer
             // before tableCharIndex is incremented below.
             stringBuilder.AppendLine($"\t{string.Join($",\n\t", table.Columns.Select(column => $"t{tableCharIndex}.{BeginQuote}{column.ColumnName}{EndQuote}"))}");
 
-            fromAndJoinsStringBuilder.AppendLine($"FROM {GetTableFullname(table, withQuotes: true)} t{tableCharIndex}");
+            fromAndJoinsStringBuilder.AppendLine($"FROM {GetTableFullname(table, useQuotes: true)} t{tableCharIndex}");
 
             // The base table is t0 and each foreign key takes the next alias; for example, two
             // foreign keys give t0, t1 and t2.
@@ -1189,7 +1189,7 @@ namespace App.SqlServer
             // Two statements are written, type then nullability, and they are reported together as
             // one AlterColumn part.
             stringBuilder.AppendLine($"ALTER TABLE {tableName} ALTER COLUMN {this.BeginQuote}{column.ColumnName}{this.EndQuote} {column.DataType};");
-            stringBuilder.Append($"ALTER TABLE {tableName} ALTER COLUMN {this.BeginQuote}{column.ColumnName}{this.EndQuote} {(column.IsNullable ? Constants.EMPTY_STRING : "SET NOT NULL")};");
+            stringBuilder.Append($"ALTER TABLE {tableName} ALTER COLUMN {this.BeginQuote}{column.ColumnName}{this.EndQuote} {(column.IsNullable ? string.Empty : "SET NOT NULL")};");
 
             OnUpdateScriptPartCreated(UpdateScriptType.AlterColumn, column, stringBuilder.ToString());
 
@@ -1220,7 +1220,7 @@ namespace App.SqlServer
         public override string GenerateRenameScript(ColumnMetadata column, string newColumnName)
         {            
             StringBuilder stringBuilder = new();
-            string tableName = GetTableFullname(column, withQuotes: true)!;
+            string tableName = GetTableFullname(column, useQuotes: true)!;
 
             #region comment
             if (!this.MetadataOptions.SkipComments)
@@ -1245,7 +1245,7 @@ namespace App.SqlServer
         {            
             #region Variables
             StringBuilder stringBuilder = new();
-            string tableName = GetTableFullname(column, withQuotes: true)!;
+            string tableName = GetTableFullname(column, useQuotes: true)!;
             string columnName = BeginQuote + column.ColumnName + EndQuote;
             string nullability = column.IsNullable ? "" : "NOT NULL";
             #endregion
@@ -1299,7 +1299,7 @@ namespace App.SqlServer
         {            
             #region Variables
             StringBuilder stringBuilder = new();
-            string tableName = GetTableFullname(column, withQuotes: true)!;
+            string tableName = GetTableFullname(column, useQuotes: true)!;
             string columnName = BeginQuote + column.ColumnName + EndQuote;
             #endregion
 
@@ -1371,10 +1371,10 @@ namespace App.SqlServer
             destinationColumn.TableName = destinationTable.TableName;
             destinationColumn.ColumnName = destinationColumnName;
             StringBuilder stringBuilder = new();
-            string tableFullName = GetTableFullname(sourceColumn, withQuotes: true)!;
-            string tableFullName2 = GetTableFullname(destinationColumn, withQuotes: true)!;
-            string tableFullName3 = GetTableFullname(sourceIntegrityColumn, withQuotes: true)!;
-            string tableFullName4 = GetTableFullname(destinationIntegrityColumn, withQuotes: true)!;
+            string tableFullName = GetTableFullname(sourceColumn, useQuotes: true)!;
+            string tableFullName2 = GetTableFullname(destinationColumn, useQuotes: true)!;
+            string tableFullName3 = GetTableFullname(sourceIntegrityColumn, useQuotes: true)!;
+            string tableFullName4 = GetTableFullname(destinationIntegrityColumn, useQuotes: true)!;
             #endregion
 
             #region GENERATE CREATE SCRIPT
@@ -1566,7 +1566,7 @@ namespace App.SqlServer
         {
             // The stored Definition is returned unchanged, and null becomes empty text. No CREATE
             // wrapper or terminator is added.
-            string value = function.Definition ?? Constants.EMPTY_STRING;
+            string value = function.Definition ?? string.Empty;
 
             OnUpdateScriptPartCreated(UpdateScriptType.CreateFunction, function, value);
 
@@ -1620,7 +1620,7 @@ namespace App.SqlServer
         /// <returns></returns>
         public override string GenerateCreateScript(StoredProcedureMetadata storedProcedure)
         {
-            string value = storedProcedure.Definition ?? Constants.EMPTY_STRING;
+            string value = storedProcedure.Definition ?? string.Empty;
 
             OnUpdateScriptPartCreated(UpdateScriptType.CreateStoredProcedure, storedProcedure, value);
 

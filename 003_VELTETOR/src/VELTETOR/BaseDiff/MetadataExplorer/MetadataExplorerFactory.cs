@@ -1,4 +1,5 @@
-using VELTETOR.BaseDiff.MetadataExplorer.Implementations;
+using VELTETOR.BaseDiff.MetadataExplorer.MetadataExplorers;
+using App.SqlServer;
 using VELTETOR.BaseDiff.MetadataExplorer.Model;
 using VELTETOR.BaseDiff.MetadataExplorer.Model.Types;
 using VELTETOR.BaseDiff.MetadataExplorer.MetadataExplorers.Base;
@@ -33,10 +34,10 @@ namespace VELTETOR.BaseDiff.MetadataExplorer
                     metadataExplorer = new MSSQLMetadataExplorer(connectionString, metadataOptions);
                     break;
                 case DatabaseType.PostgreSQL:
-                    metadataExplorer = new PostgreSQLMetadataExplorer(connectionString, metadataOptions);
+                    metadataExplorer = new PostgreSqlMetadataExplorer(connectionString, metadataOptions);
                     break;
                 case DatabaseType.MySQL:
-                    metadataExplorer = new MySQLMetadataExplorer(connectionString, metadataOptions);
+                    metadataExplorer = new MySqlMetadataExplorer(connectionString, metadataOptions);
                     break;
                 case DatabaseType.Oracle:
                     metadataExplorer = new OracleMetadataExplorer(connectionString, metadataOptions);
@@ -76,10 +77,10 @@ namespace VELTETOR.BaseDiff.MetadataExplorer
                     metadataExplorer = new MSSQLMetadataExplorer(databaseConnection, metadataOptions);
                     break;
                 case DatabaseType.PostgreSQL:
-                    metadataExplorer = new PostgreSQLMetadataExplorer(databaseConnection, metadataOptions);
+                    metadataExplorer = new PostgreSqlMetadataExplorer(databaseConnection, metadataOptions);
                     break;
                 case DatabaseType.MySQL:
-                    metadataExplorer = new MySQLMetadataExplorer(databaseConnection, metadataOptions);
+                    metadataExplorer = new MySqlMetadataExplorer(databaseConnection, metadataOptions);
                     break;
                 case DatabaseType.Oracle:
                     metadataExplorer = new OracleMetadataExplorer(databaseConnection, metadataOptions);

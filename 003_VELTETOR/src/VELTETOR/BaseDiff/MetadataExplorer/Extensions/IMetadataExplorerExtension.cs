@@ -38,12 +38,13 @@ namespace VELTETOR.BaseDiff.MetadataExplorer.Extensions
 
       /// <summary>
       /// Same dispatch as the create script; any new metadata kind has to be added to all four
-      /// methods, or it throws here.
+      /// methods, or it throws here. A table has no alter script of its own (its columns,
+      /// constraints, indexes and triggers are altered one by one), so it throws too.
       /// </summary>
       public static string GenerateAlterScript(this IMetadataExplorer explorer, IMetadata metadataObject)
       {
          if (metadataObject is TableMetadata t)
-            return explorer.GenerateAlterScript(t);
+            throw new NotSupportedException(t.GetType().FullName);
          if (metadataObject is ColumnMetadata c)
             return explorer.GenerateAlterScript(c);
          if (metadataObject is ConstraintMetadata con)

@@ -241,7 +241,7 @@ ORDER BY c.column_id
                     // The query always returns NULL for collation, so collation is always null for
                     // Oracle columns.
                     string? collation = reader.IsDBNull(7) ? null : reader.GetString(7);
-                    int? ordinalPosition = reader.GetInt32(8);
+                    int ordinalPosition = reader.GetInt32(8);
                     // The key flags come from a CASE that yields 1 or 0, so GetInt32 never meets
                     // NULL here.
                     bool isPrimaryKey = reader.GetInt32(9) == 1;

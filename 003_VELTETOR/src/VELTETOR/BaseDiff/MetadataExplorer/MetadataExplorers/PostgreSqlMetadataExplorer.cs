@@ -501,7 +501,7 @@ WHERE 1=1
 							ConstraintMetadata? metadata = result.FirstOrDefault(i => i.ConstraintName == constraintName && i.SchemaName == schemaName && i.TableName == tableName);
 							if (metadata == null)
 							{
-								result.Add(new ConstraintMetadata(this, schemaName, tableName, constraintName, column, constraintType, refTableSchema, refTable, refColumn, checkCondition));
+								result.Add(new ConstraintMetadata(this, schemaName, tableName, constraintName, column, constraintType, checkCondition, refTableSchema, refTable, refColumn));
 							}
 							else
 							{
@@ -2719,7 +2719,7 @@ CREATE OR REPLACE TRIGGER {BeginQuote}{trigger.TriggerName}{EndQuote} {trigger.T
 
 			// Several SELECT statements may be passed in one string. Each is split off and run
 			// against this explorer's database.
-			string[] queries = BaseMetadataExplorer.SplitSql(selectQueries);
+			List<string> queries = BaseMetadataExplorer.SplitSql(selectQueries);
 			foreach (string query in queries)
 			{
 				// Try find destination table from query

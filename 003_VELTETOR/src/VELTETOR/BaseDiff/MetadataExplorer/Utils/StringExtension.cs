@@ -86,13 +86,13 @@ namespace VELTETOR.BaseDiff.MetadataExplorer.Utils
         }
 
         /// <summary>
-        ///  Replaces new lines symbols with DOS newlines symbols
+        ///  Replaces new lines symbols (CR LF, CR, LF) with the environment's newline symbols
         /// </summary>
         /// <param name="s">The s.</param>
         /// <returns></returns>
         public static string NormalizeEndOfLine(this string s)
         {
-            return s?.Replace(Environment.NewLine, Environment.NewLine);
+            return s?.Replace("\r\n", "\n").Replace('\r', '\n').Replace("\n", Environment.NewLine);
         }
     }
 }
