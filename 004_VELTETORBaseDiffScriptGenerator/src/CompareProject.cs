@@ -180,7 +180,7 @@ namespace VELTETOR.BaseDiff.ScriptGenerator
             ObjectScripts = Array.Empty<ObjectScript>();
         }
 
-        public void Reload(bool offlineMode)
+        public void Reload(bool offlineMode = false)
         {
             // Each explorer is linked to the other side, and only the destination gets true.
             // Touching these getters builds both explorers from the current connections and
@@ -245,6 +245,13 @@ namespace VELTETOR.BaseDiff.ScriptGenerator
 
                 SourceMetadataExplorer.ReloadCache(SourceDatabaseStructure);
                 DestinationMetadataExplorer.ReloadCache(DestinationDatabaseStructure);
+
+                // The object scripts' saved metadata has no explorer attached either.
+                foreach (var objectScript in ObjectScripts ?? Array.Empty<ObjectScript>())
+                {
+                    objectScript.SourceMetadata?.SetExplorer(SourceMetadataExplorer);
+                    objectScript.DestinationMetadata?.SetExplorer(DestinationMetadataExplorer);
+                }
             }
         }
 
@@ -466,8 +473,8 @@ namespace VELTETOR.BaseDiff.ScriptGenerator
             project.DestinationDatabaseConnection = new DatabaseConnection()
             {
                 DatabaseType = destinationDatabaseType,
-                ServerName = "source_database",
-                DatabaseName = "source_database"
+                ServerName = "destination_database",
+                DatabaseName = "destination_database"
             };
             project.MetadataOptions = metadataOptions;
             project.SourceDatabaseJsonFilePath = sourceDatabaseJsonFilePath;

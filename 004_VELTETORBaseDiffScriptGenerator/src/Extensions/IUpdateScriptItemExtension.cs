@@ -8,16 +8,15 @@ namespace VELTETOR.BaseDiff.ScriptGenerator.Extensions
 	public static class IUpdateScriptItemExtension
 	{
 		/// <summary>
-		/// An item matches only when schema, name, title and effective script all agree; in that
-		/// case only the generated script is replaced, and the existing hand edit stays.
+		/// An item matches when schema, name and title agree; in that case only the generated
+		/// script is replaced, and the existing hand edit stays.
 		/// </summary>
 		public static void AddOrUpdateGeneratedPart<T>(this List<T> list, T item) where T : IUpdateScriptItem
 		{
 			T nodeToChange = list.FirstOrDefault(b =>
 				b.SchemaName == item.SchemaName &&
 				b.ObjectFullname == item.ObjectFullname &&
-				b.Title == item.Title &&
-				b.UpdateScript == item.UpdateScript);
+				b.Title == item.Title);
 				
 			if(nodeToChange == null)
 				list.Add(item);

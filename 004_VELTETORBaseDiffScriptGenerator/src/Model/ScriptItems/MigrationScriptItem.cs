@@ -18,11 +18,11 @@ public class MigrationScriptItem : BaseScriptItem
 	#region Public constructors
 
 	/// <summary>
-	/// New entries default to MIGRATION; the property is settable, so deserialised data can
+	/// New entries default to MigrateData; the property is settable, so deserialised data can
 	/// override it.
 	/// </summary>
 	public MigrationScriptItem() =>
-		UpdateScriptType = UpdateScriptType.MIGRATION;
+		UpdateScriptType = UpdateScriptType.MigrateData;
 
 	/// <summary>
 	/// The base constructor runs first, then the generated script is assigned, which marks the
@@ -30,7 +30,7 @@ public class MigrationScriptItem : BaseScriptItem
 	/// </summary>
 	public MigrationScriptItem(IMetadata metadataObject, string updateScriptGenerated) : base(metadataObject)
 	{
-		UpdateScriptType = UpdateScriptType.MIGRATION;
+		UpdateScriptType = UpdateScriptType.MigrateData;
 		UpdateScriptGenerated = updateScriptGenerated;
 	}
 

@@ -4,9 +4,9 @@ using System.Text;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 
-namespace VELTETOR.BaseDiff.ScriptGenerator.Utils.JsonConverters {
+namespace VELTETOR.BaseDiff.ScriptGenerator.Utils {
 
-    internal class EncryptedPolymorphicConverter<TInterface> : JsonConverter<TInterface> {
+    internal class GenericJsonConverter<TInterface> : JsonConverter<TInterface> {
 
         private static readonly byte[] Key = Encoding.UTF8.GetBytes("REPLACE_WITH_32_BYTE_SECRET_KEY!");
 

@@ -1290,6 +1290,16 @@ BEGIN
 
 
 		/// <summary>
+		/// PostgreSQL has no batch separator: the whole update script is one DO block.
+		/// </summary>
+		/// <returns></returns>
+		public override string GetScriptGroupSeparator()
+		{
+			return string.Empty;
+		}
+
+
+		/// <summary>
 		/// Get end part of update script
 		/// </summary>
 		/// <returns></returns>

@@ -1,3 +1,4 @@
+using System.Text.Json.Serialization;
 using VELTETOR.BaseDiff.MetadataExplorer.MetadataExplorers.Base;
 using VELTETOR.BaseDiff.MetadataExplorer.Model.MetadataObjects.Base;
 using VELTETOR.BaseDiff.MetadataExplorer.Utils;
@@ -23,6 +24,7 @@ namespace VELTETOR.BaseDiff.MetadataExplorer.Model.MetadataObjects
         /// <summary>
         /// The data type reduced to its family, used when a value is converted between types.
         /// </summary>
+        [JsonIgnore]
         public DataTypeMap DataTypeMap => TypeMapper.Map(DataType);
 
         public ColumnMetadata() : base()
