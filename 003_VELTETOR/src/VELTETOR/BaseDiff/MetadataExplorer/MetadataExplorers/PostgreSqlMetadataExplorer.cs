@@ -46,7 +46,7 @@ namespace VELTETOR.BaseDiff.MetadataExplorer.MetadataExplorers
 			NpgsqlConnectionStringBuilder builder = new NpgsqlConnectionStringBuilder
 			{
 				Host = databaseConnection.ServerName,
-				Port = (int)databaseConnection.Port,
+				Port = databaseConnection.Port > 0 ? (int)databaseConnection.Port : NpgsqlConnection.DefaultPort, // an unset port (a snapshot-only connection) takes the default
 				Username = databaseConnection.Login,
 				Password = databaseConnection.Password,
 				Database = databaseConnection.DatabaseName,
@@ -489,10 +489,10 @@ WHERE 1=1
 							string constraintName = reader.GetString(0);
 							string column = reader.GetString(1);
 							string constraintType = reader.GetString(2);
-							string? refTableSchema = reader.IsDBNull(3) ? null : reader.GetString(3);
-							string? refTable = reader.IsDBNull(4) ? null : reader.GetString(4);
-							string? refColumn = reader.IsDBNull(5) ? null : reader.GetString(5);
-							string? checkCondition = reader.IsDBNull(6) ? null : reader.GetString(6);
+							string? checkCondition = reader.IsDBNull(3) ? null : reader.GetString(3);
+							string? refTableSchema = reader.IsDBNull(4) ? null : reader.GetString(4);
+							string? refTable = reader.IsDBNull(5) ? null : reader.GetString(5);
+							string? refColumn = reader.IsDBNull(6) ? null : reader.GetString(6);
 							string schemaName = reader.GetString(7);
 							string tableName = reader.GetString(8);
 
@@ -2299,7 +2299,7 @@ END IF;
 
 			if (constraint.ConstraintType == CONSTRAINT_TYPE_FOREIGN_KEY)
 			{
-				string? schema = !MetadataOptions.SkipSchemaName ? (BeginQuote + constraint.SchemaName + EndQuote + ".") : null;
+				string? schema = !MetadataOptions.SkipSchemaName ? (BeginQuote + constraint.RefTableSchema + EndQuote + ".") : null;
 				sb.Append(@$"ALTER TABLE {constraintFullname} ADD CONSTRAINT {BeginQuote}{constraint.ConstraintName}{EndQuote} {constraint.ConstraintType} ({constraint.GetColumnsString()}) REFERENCES {schema}{BeginQuote}{constraint.RefTable}{EndQuote}({BeginQuote}{constraint.RefColumn}{EndQuote});");
 			}
 			else if (constraint.ConstraintType == CONSTRAINT_TYPE_CHECK)
@@ -2492,9 +2492,10 @@ END IF;
 
 			// The trigger function's CREATE OR REPLACE FUNCTION text is emitted first because the
 			// trigger refers to it. pg_get_functiondef output has no trailing semicolon, so one is
-			// added. CREATE OR REPLACE TRIGGER needs PostgreSQL 14 or later.
+			// added. The function is taken from the trigger's schema. CREATE OR REPLACE TRIGGER
+			// needs PostgreSQL 14 or later.
 			string sql = @$"{trigger.FunctionDefinition};
-CREATE OR REPLACE TRIGGER {BeginQuote}{trigger.TriggerName}{EndQuote} {trigger.Timing} {GetTriggerEventList(trigger)} ON {triggerFullname} FOR EACH ROW EXECUTE FUNCTION {BeginQuote}{trigger.FunctionName}{EndQuote}();
+CREATE OR REPLACE TRIGGER {BeginQuote}{trigger.TriggerName}{EndQuote} {trigger.Timing} {GetTriggerEventList(trigger)} ON {triggerFullname} FOR EACH ROW EXECUTE FUNCTION {(MetadataOptions.SkipSchemaName ? null : BeginQuote + trigger.SchemaName + EndQuote + ".")}{BeginQuote}{trigger.FunctionName}{EndQuote}();
 ";
 
 			// Raise update script event
