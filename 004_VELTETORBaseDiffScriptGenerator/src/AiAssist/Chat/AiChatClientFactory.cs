@@ -1,9 +1,8 @@
 using System;
 using System.Net.Http;
 
-using App.AiChatClients;
-using App.AiClients;
-
+using VELTETOR.BaseDiff.ScriptGenerator.AiAssist.Chat.Clients;
+using VELTETOR.BaseDiff.ScriptGenerator.AiAssist.Lang;
 using VELTETOR.BaseDiff.ScriptGenerator.AiAssist.Shared;
 
 namespace VELTETOR.BaseDiff.ScriptGenerator.AiAssist.Chat;
@@ -33,15 +32,15 @@ public static class AiChatClientFactory
     }
 
     /// <summary>
-    /// Defaults use a 180 timeout and the localized default system prompt. OpenAI and Kimi pass a
-    /// null first argument cast to string, which selects the string overload.
+    /// Defaults use a 180 timeout and the localized default system prompt; the base URL is the
+    /// client's default. OpenAI and Kimi get no API key.
     /// </summary>
     public static AiChatOptions CreateDefaultOptions(AiProvider provider = DefaultAiProvider) =>
         provider switch
         {
-            AiProvider.OpenAi => OpenAiChatClient.CreateOptions((string)null, "gpt-4o-mini", LocalizedStrings.Default_SystemPrompt, 180, null),
-            AiProvider.Ollama => OllamaChatClient.CreateOptions("llama3.1", LocalizedStrings.Default_SystemPrompt, 180, null),
-            AiProvider.Kimi => KimiChatClient.CreateOptions((string)null, "moonshot-v1-8k", LocalizedStrings.Default_SystemPrompt, 180, null),
+            AiProvider.OpenAi => OpenAiChatClient.CreateDefaultOptions(null, "gpt-4o-mini", timeoutSeconds: 180, systemPrompt: Resources.Default_SystemPrompt),
+            AiProvider.Ollama => OllamaChatClient.CreateDefaultOptions("llama3.1", timeoutSeconds: 180, systemPrompt: Resources.Default_SystemPrompt),
+            AiProvider.Kimi => KimiChatClient.CreateDefaultOptions(null, "moonshot-v1-8k", timeoutSeconds: 180, systemPrompt: Resources.Default_SystemPrompt),
             _ => throw new AiClientException("Unsupported provider."),
         };
 }

@@ -4,6 +4,8 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
+using VELTETOR.BaseDiff.ScriptGenerator.AiAssist.Lang;
+
 namespace VELTETOR.BaseDiff.ScriptGenerator.AiAssist.Chat;
 
 /// <summary>
@@ -126,7 +128,7 @@ public class AiChatHistory
         // The summary prompt is sent without the stored entries; whatever context the client keeps
         // decides what gets summarized.
         string summary = await Client.CompleteAsync(
-                LocalizedStrings.SummarizeHistoryPrompt,
+                Resources.SummarizeHistoryPrompt,
                 cancellationToken: cancellationToken)
             .ConfigureAwait(false);
         // A blank reply is replaced by a fallback text so the history never ends up as one empty
@@ -153,8 +155,8 @@ public class AiChatHistory
         }
 
         formatProvider ??= System.Globalization.CultureInfo.CurrentUICulture;
-        string youLabel = LocalizedStrings.Label_You;
-        string aiLabel = LocalizedStrings.Label_Ai;
+        string youLabel = Resources.Label_You;
+        string aiLabel = Resources.Label_Ai;
         StringBuilder sb = new();
         for (int i = 0; i < _entries.Count; i++)
         {

@@ -83,7 +83,7 @@ public static class SqlDialectTranslationPrompts
     private static string GetTargetGuardrails(DatabaseType dialect)
         => dialect switch
         {
-            DatabaseType.PostgreSql =>
+            DatabaseType.PostgreSQL =>
                 "\r\n\r\nTARGET GUARDRAILS (PostgreSQL):\r\n"
                 + "As if NO index, table, function, or type in the source already exists in the target, the same "
                 + "as for a completely new PostgreSQL table or function, apply the latest PostgreSQL-specific requirements as helpers.\r\n"
@@ -91,7 +91,7 @@ public static class SqlDialectTranslationPrompts
                 + "CREATE TABLE must include an explicit PRIMARY KEY when feasible, keep generated columns in the format GENERATED ALWAYS AS identity, and mirror required columns with NOT NULL where appropriate.\r\n"
                 + "For table/function creation, use CREATE OR REPLACE TABLE/FUNCTION style where applicable.\r\n"
                 + "CLR utility types (SqlString/SqlInt32/SqlDateTime/SqlGuid/...) are SQL Server-only; rewrite target usage as native PostgreSQL types.",
-            DatabaseType.Mssql =>
+            DatabaseType.MSSQL =>
                 "\r\n\r\nTARGET GUARDRAILS (SQL Server/T-SQL):\r\n"
                 + "Turn off any ANSI-specific settings that might interfere with normal behavior.\r\n"
                 + "Do not normalize identifier casing unnecessarily; preserve matching identifier text and quoting where reasonable.\r\n"
@@ -101,10 +101,8 @@ public static class SqlDialectTranslationPrompts
                 + "ALTER TABLE ADD CONSTRAINT must create a NON-CLUSTERED unique index unless the prompt asks for a clustered index.\r\n"
                 + "Each index must be in its own batch to avoid conflicts, and inline index creation in a CREATE TABLE statement should be avoided, preferring a separate CREATE INDEX statement.\r\n"
                 + "PostgreSQL helpers like similar_to/~, trunc_to_date/trunc_to_timestamp/fm_trunc, CAST(... AS SQLSTRING/SQLINT32/...), and DB2 helper functions that parse literal strings into numeric/date/timestamp values should be converted into SQL SERVER equivalents when needed.",
-            DatabaseType.Mysql =>
+            DatabaseType.MySQL =>
                 "\r\n\r\nTARGET GUARDRAILS (MySQL): use MySQL-compatible DDL/DML only.",
-            DatabaseType.Db2 =>
-                "\r\n\r\nTARGET GUARDRAILS (DB2): use DB2-compatible DDL/DML only.",
             DatabaseType.Oracle =>
                 "\r\n\r\nTARGET GUARDRAILS (Oracle): use Oracle-compatible DDL/DML only.",
             _ => "\r\n\r\nTARGET GUARDRAILS (" + GetTargetLabel(dialect) + "): use dialect-compatible DDL/DML only.",
@@ -117,14 +115,12 @@ public static class SqlDialectTranslationPrompts
     private static string GetRequestedObjectsRule(DatabaseType dialect)
         => dialect switch
         {
-            DatabaseType.PostgreSql =>
+            DatabaseType.PostgreSQL =>
                 "\r\n\r\nRequested objects rule: generate PostgreSQL-native requested objects (for example: requested materialized views or requested indexes) only when the input requests VS_Ref_/ViewSync/materialized-view targets; Pivotal DMV source directives still translate to native PostgreSQL objects.\r\nRequested materialized views in PostgreSQL use: CREATE MATERIALIZED VIEW ... COMPRESSION = 'auto', WITH NO DATA when appropriate; indexes as standard CREATE INDEX in a new batch.\r\n",
-            DatabaseType.Mssql =>
+            DatabaseType.MSSQL =>
                 "\r\n\r\nRequested objects rule: generate SQL Server-native requested objects (for example: requested NON-CLUSTERED or otherwise non-standard indexes) only when the input requests VS_Ref_-style targets. Pivotal DMV source directives should still translate to native SQL Server objects.\r\n",
-            DatabaseType.Mysql =>
+            DatabaseType.MySQL =>
                 "\r\n\r\nRequested objects rule: HARD RULE — generate or convert DMV requests to MySQL-native objects only when the SOURCE input contains VS_Ref_/ViewSync or materialized-view/index requests. If SOURCE has neither, do not emit MySQL materialized views or indexes and do not introduce them.\r\n",
-            DatabaseType.Db2 =>
-                "\r\n\r\nRequested objects rule: HARD RULE — generate or convert DMV requests to DB2-native objects only when the SOURCE input contains VS_Ref_/ViewSync or materialized-view/index requests. If SOURCE has neither, do not emit DB2 materialized views or indexes and do not introduce them.\r\n",
             DatabaseType.Oracle =>
                 "\r\n\r\nRequested objects rule: HARD RULE — generate or convert DMV requests to Oracle-native objects only when the SOURCE input contains VS_Ref_/ViewSync or materialized-view/index requests. If SOURCE has neither, do not emit Oracle materialized views or indexes and do not introduce them.\r\n",
             _ => "\r\n\r\nRequested objects rule: generate " + GetTargetLabel(dialect) + "-native requested objects only when the SOURCE input requests them.\r\n",
@@ -136,10 +132,9 @@ public static class SqlDialectTranslationPrompts
     public static string GetTargetLabel(DatabaseType targetDialect)
         => targetDialect switch
         {
-            DatabaseType.Mssql => "SQL Server (T-SQL)",
-            DatabaseType.PostgreSql => "PostgreSQL",
-            DatabaseType.Mysql => "MySQL",
-            DatabaseType.Db2 => "IBM Db2",
+            DatabaseType.MSSQL => "SQL Server (T-SQL)",
+            DatabaseType.PostgreSQL => "PostgreSQL",
+            DatabaseType.MySQL => "MySQL",
             DatabaseType.Oracle => "Oracle",
             _ => targetDialect.ToString(),
         };

@@ -13,8 +13,8 @@ public static class SqlDialectTranslationTargets
     public static DatabaseType GetTargetDialect(SqlDialectTranslation target) =>
         target switch
         {
-            SqlDialectTranslation.ToPostgreSql => DatabaseType.PostgreSql,
-            SqlDialectTranslation.ToMssql => DatabaseType.Mssql,
+            SqlDialectTranslation.ToPostgreSql => DatabaseType.PostgreSQL,
+            SqlDialectTranslation.ToMssql => DatabaseType.MSSQL,
             _ => throw new ArgumentOutOfRangeException(nameof(target), target, null),
         };
 }

@@ -1,6 +1,8 @@
 using System.Globalization;
 using System.Text.Json.Serialization;
 
+using VELTETOR.BaseDiff.ScriptGenerator.AiAssist.Lang;
+
 namespace VELTETOR.BaseDiff.ScriptGenerator.AiAssist.Shared;
 
 public sealed class AiChatOptions
@@ -39,17 +41,17 @@ public sealed class AiChatOptions
 		SqlDialectTranslationRules = GetDefaultSqlDialectTranslationRules();
 
 	public static void SetUiCulture(CultureInfo culture) =>
-		LocalizedStrings.Culture = culture;
+		Resources.Culture = culture;
 
 	internal static string GetDefaultSystemPrompt() =>
-		TextNormalization.NormalizeLineEndings(LocalizedStrings.Default_SystemPrompt);
+		TextNormalization.NormalizeLineEndings(Resources.Default_SystemPrompt);
 
 	/// <summary>
 	/// Line endings are normalised and trailing whitespace is trimmed, unlike the system prompt,
 	/// which keeps its trailing whitespace.
 	/// </summary>
 	internal static string GetDefaultSqlDialectTranslationRules() =>
-		TextNormalization.NormalizeLineEndings(LocalizedStrings.Default_SqlDialectTranslationRules).TrimEnd();
+		TextNormalization.NormalizeLineEndings(Resources.Default_SqlDialectTranslationRules).TrimEnd();
 
 	/// <summary>
 	/// Copies every property; a new property has to be added here as well.

@@ -53,10 +53,10 @@ internal abstract class BaseChatClient : IAiChatClient, IDisposable {
             return null;
         }
 
-        ChatHistory.AddYou(userQuestion);
+        ChatHistory.AddUser(userQuestion);
         string? raw = await AskCoreAsync(schemaSnippet, null, cancellationToken).ConfigureAwait(false);
         string content = string.IsNullOrWhiteSpace(raw) ? "—" : raw!.TrimEnd();
-        ChatHistory.AddAi(content);
+        ChatHistory.AddAssistant(content);
         return content;
     }
 

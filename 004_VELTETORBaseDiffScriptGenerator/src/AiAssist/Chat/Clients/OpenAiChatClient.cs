@@ -3,7 +3,6 @@ using System.Text;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using System.Text.Json.Serialization.Metadata;
-using VELTETOR.BaseDiff.ScriptGenerator.AiAssist.Prompting;
 using VELTETOR.BaseDiff.ScriptGenerator.AiAssist.Shared;
 
 namespace VELTETOR.BaseDiff.ScriptGenerator.AiAssist.Chat.Clients;
