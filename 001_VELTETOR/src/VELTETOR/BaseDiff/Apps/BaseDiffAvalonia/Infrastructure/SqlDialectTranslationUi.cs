@@ -18,6 +18,6 @@ public static class SqlDialectTranslationUi
     /// </summary>
     public static bool IsSupportedTarget(SqlDialectTranslation target)
     {
-        return target is SqlDialectTranslation.MsSqlToAzureSql or SqlDialectTranslation.MsSqlToSnowflake;
+        return target is SqlDialectTranslation.ToPostgreSql or SqlDialectTranslation.ToMssql;
     }
 }

@@ -203,7 +203,7 @@ public sealed class UpdateScriptEditorAiTranslationController
    /// left unobserved apart from failures in the warning dialogs.
    /// </summary>
    private void OnTranslatePostgresClick(object? sender, Avalonia.Interactivity.RoutedEventArgs e)
-      => _ = RunTranslateAsync(SqlDialectTranslation.ToPostgres);
+      => _ = RunTranslateAsync(SqlDialectTranslation.ToPostgreSql);
 
    private void OnTranslateMssqlClick(object? sender, Avalonia.Interactivity.RoutedEventArgs e)
       => _ = RunTranslateAsync(SqlDialectTranslation.ToMssql);

@@ -266,7 +266,7 @@ public partial class AiChatWindow : Window
         // With no configuration there are no real options, so a default OpenAI client is created
         // only to hold the history and the hint. EnsureClient(options) replaces it once settings
         // are usable.
-        var defaults = AiChatClientFactory.CreateDefaultOptions(AiProvider.OpenAI);
+        var defaults = AiChatClientFactory.CreateDefaultOptions(AiProvider.OpenAi);
         client = AiChatClientFactory.Create(defaults);
         client.ChatHistory.Changed += OnHistoryChanged;
         return client;

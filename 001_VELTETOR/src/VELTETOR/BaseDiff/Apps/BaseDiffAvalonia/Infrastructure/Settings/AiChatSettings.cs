@@ -67,7 +67,7 @@ public static class AiChatSettings
 
         // A prompt or rules without a usable connection still yield options, built on the default
         // provider connection.
-        connection ??= AiConnectionOptions.From(AiChatClientFactory.CreateDefaultOptions(AiProvider.OllamaCloud));
+        connection ??= AiConnectionOptions.From(AiChatClientFactory.CreateDefaultOptions(AiProvider.Ollama));
 
         return connection.ToAiChatOptions(systemPrompt, rules);
     }
