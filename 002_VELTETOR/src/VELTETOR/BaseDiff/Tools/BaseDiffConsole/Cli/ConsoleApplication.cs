@@ -7,6 +7,24 @@ public class ConsoleApplication
 {
     public readonly List<ConsoleCommand> Commands = [];
 
+    /// <summary>
+    /// Creates every concrete <see cref="ConsoleCommand" /> of the assembly, attaches it to this
+    /// application and registers it. A command's constructor and <see cref="ConsoleCommand.Attach" />
+    /// declare its name and options, so a fault there stops the registration.
+    /// </summary>
+    public void AddCommands(Assembly assembly)
+    {
+        var commandTypes = assembly.GetTypes()
+            .Where(type => type.IsClass && !type.IsAbstract && typeof(ConsoleCommand).IsAssignableFrom(type));
+
+        foreach (var commandType in commandTypes)
+        {
+            var command = (ConsoleCommand)Activator.CreateInstance(commandType)!;
+            command.Attach(this);
+            Commands.Add(command);
+        }
+    }
+
     public void WriteClearLines()
     {
         Console.ResetColor();
@@ -21,6 +39,11 @@ public class ConsoleApplication
         Console.ForegroundColor = color;
         Console.Write(text);
         Console.ResetColor();
+    }
+
+    public void WriteLine()
+    {
+        Console.WriteLine();
     }
 
     public void WriteLine(string text, ConsoleColor color)

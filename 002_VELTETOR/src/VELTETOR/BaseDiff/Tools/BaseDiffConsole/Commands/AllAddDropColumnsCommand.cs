@@ -77,7 +77,7 @@ public class AllAddDropColumnsCommand : FullCompareCommand
         }
 
         updateScriptItems.Clear();
-        updateScriptItems.AddRange(compareProject.UpdateScriptGenerator.GetListFromCache(UpdateScriptType.AddColumn));
+        updateScriptItems.AddRange(compareProject.UpdateScriptGenerator.GetListFromCache(UpdateScriptType.CreateColumn));
 
         // Sorting by Title keeps the printed list and the saved file in a stable order between
         // runs.

@@ -183,7 +183,7 @@ public abstract class BaseDefinedAbstractCommand : ConsoleCommand
             // The migration is keyed by its file name only. A second file with the same name
             // replaces the cached part instead of adding a new one. The first destination schema
             // is used as its schema, and this becomes null when the destination has no schemas.
-            compareProject.Cache.AddOrUpdateGeneratedPart(UpdateScriptType.Migration, new MigrationMetadata(compareProject.DestinationMetadataExplorer, migrationUpdateScriptName, compareProject.DestinationSchemas.FirstOrDefault()?.SchemaName), migrationUpdateScriptContent);
+            compareProject.Cache.AddOrUpdateGeneratedPart(UpdateScriptType.MigrateData, new MigrationMetadata(compareProject.DestinationMetadataExplorer, migrationUpdateScriptName, compareProject.DestinationSchemas.FirstOrDefault()?.SchemaName), migrationUpdateScriptContent);
         }
     }
 

@@ -20,16 +20,16 @@ namespace VELTETOR.BaseDiff.Tools.BaseDiffConsole.Commands
         /// <summary>Constructor</summary>
         public FullCompareCommand()
         {
-            AddOption<string>("mpath", "Output folder path for **MIGRATION FILE** of *all* changes based on compared mode.", "MIGRATION_UPDATE_SCRIPT_PATH");
-            AddOption<string>("opath", "Output file path for **UPDATE FILE** of *all* changes based on compared mode.", "UPDATE_SCRIPT_PATH");
-            AddOption<string>("fpath", "Output folder path for **SEPARATE FILES** of *all* changes based on compared mode.", "OUTPUT_SEPARATELY_SCRIPT_FOLDER_PATH");
+            AddOption<string>("mpath", "Output folder path for **MIGRATION FILE** of *all* changes based on compared mode.", nameof(MigrationUpdateScriptPath));
+            AddOption<string>("opath", "Output file path for **UPDATE FILE** of *all* changes based on compared mode.", nameof(OutputUpdateScriptPath));
+            AddOption<string>("fpath", "Output folder path for **SEPARATE FILES** of *all* changes based on compared mode.", nameof(OutputSeparatelyUpdateScriptsFolderPath));
         }
 
         /// <summary>Append custom help examples to examples section</summary>
         /// <param name="examplesSb">StringBuilder</param>
         protected override void AppendCompareOutputExample(System.Text.StringBuilder examplesSb)
         {
-            AppendHelpExampleSubsection(examplesSb, "Update script with compare output result", firstExample: true,
+            AppendHelpExampleSubsection(examplesSb, "Update script with compare output result", prependGap: true,
                 $"{HelpSyntax("fc --sct MSSQL --stg \"Data Source=localhost,1433;Initial Catalog=original_db;user id=uname;password=12345\" --dct MSSQL --dtg \"Data Source=localhost,1433;Initial Catalog=result_db;user id=uname;password=12345\" --opath CompareOutput\\Json_update_script.sql")}");
         }
 
@@ -70,7 +70,7 @@ namespace VELTETOR.BaseDiff.Tools.BaseDiffConsole.Commands
             foreach (var eItem in Enum.GetValues<UpdateScriptType>())
             {
                 // Migration is written to file separately and is not listed or counted here.
-                if (eItem == UpdateScriptType.Migration)
+                if (eItem == UpdateScriptType.MigrateData)
                     continue;
 
                 var updateScriptItems = compareProject.UpdateScriptGenerator.GetListFromCache(eItem);

@@ -25,13 +25,13 @@ public class JsonCompareCommand : ConsoleCommand
     /// <summary>Constructor</summary>
     public JsonCompareCommand()
     {
-        AddFlag("silent", "Removes any console writing action. Execution should use <c>$LAST_EXIT_CODE</c> outside of the command line.", "SILENT");
+        AddFlag("silent", "Removes any console writing action. Execution should use <c>$LAST_EXIT_CODE</c> outside of the command line.", nameof(Silent));
         // Source and destination metadata both come from JSON files, so this command never opens a
         // database connection.
-        AddRequiredOption<string>("sjpath", "The path for the original will be the file path of json metadata which is currently containing Migration aka Production Database.", "SOURCE_DATABASE_JSON_FILE_PATH");
-        AddRequiredOption<string>("djpath", "The path for the result will be the file path of json metadata which is currently containing Development Database.", "DESTINATION_DATABASE_JSON_FILE_PATH");
-        AddOption<DatabaseType>("sct", "SOURCE_COMMAND_TYPE", "Defines the behaviour for script command for original database, including these enum values: None, 'INSERT', 'BULK_INSERT', 'INSERT_UPDATE', UPDATE' and 'BULK_INSERT_UPDATE'.");
-        AddOption<DatabaseType>("dct", "SOURCE_COMMAND_TYPE", "Defines the behaviour for script command for destination database, including these enum values: None, 'INSERT', 'BULK_INSERT', 'INSERT_UPDATE', 'UPDATE' and 'BULK_INSERT_UPDATE'.");
+        AddRequiredOption<string>("sjpath", "The path for the original will be the file path of json metadata which is currently containing Migration aka Production Database.", nameof(SourceDatabaseJsonFilePath));
+        AddRequiredOption<string>("djpath", "The path for the result will be the file path of json metadata which is currently containing Development Database.", nameof(DestinationDatabaseJsonFilePath));
+        AddOption<DatabaseType>("sct", "Defines the behaviour for script command for original database, including these enum values: None, 'INSERT', 'BULK_INSERT', 'INSERT_UPDATE', UPDATE' and 'BULK_INSERT_UPDATE'.", nameof(SourceDatabaseType));
+        AddOption<DatabaseType>("dct", "Defines the behaviour for script command for destination database, including these enum values: None, 'INSERT', 'BULK_INSERT', 'INSERT_UPDATE', 'UPDATE' and 'BULK_INSERT_UPDATE'.", nameof(DestinationDatabaseType));
     }
 
     /// <summary>Append custom help commandset to commands section</summary>
@@ -73,7 +73,7 @@ public class JsonCompareCommand : ConsoleCommand
         foreach (var eItem in Enum.GetValues<UpdateScriptType>())
         {
             // Migration is not a listable difference type, so it is neither printed nor counted.
-            if (eItem == UpdateScriptType.Migration)
+            if (eItem == UpdateScriptType.MigrateData)
                 continue;
 
             var updateScriptItems = compareProject.UpdateScriptGenerator.GetListFromCache(eItem);
@@ -167,11 +167,10 @@ public class JsonCompareCommand : ConsoleCommand
     /// <param name="examplesSb">StringBuilder</param>
     private void AppendCompareOutputExample(System.Text.StringBuilder examplesSb)
     {
-        // The second example is passed firstExample true and the first false, which controls how
-        // each subsection is laid out in the help text.
-        AppendHelpExampleSubsection(examplesSb, "Compare and print pgsql to mssql metadata result (only output warns executed program when there is a difference)", firstExample: false,
+        // Only the second example gets a gap before it; the first sits directly under the title.
+        AppendHelpExampleSubsection(examplesSb, "Compare and print pgsql to mssql metadata result (only output warns executed program when there is a difference)", prependGap: false,
             HelpSyntax(CONSTANTS.STR_EMPTY), "jcompare -sjpath metadata.pgsql.json -djpath metadata.mssql.json -sct INSERT_UPDATE -dct INSERT");
-        AppendHelpExampleSubsection(examplesSb, "Compare and print mssql to mssql metadata result and also get exit code (only output warns executed program when there is a difference)", firstExample: true,
+        AppendHelpExampleSubsection(examplesSb, "Compare and print mssql to mssql metadata result and also get exit code (only output warns executed program when there is a difference)", prependGap: true,
             HelpSyntax(CONSTANTS.STR_EMPTY), "jcompare -sjpath metadata.mssql_token_is_echo.json -djpath metadata.mssql_token_is_delta.json -sct INSERT_UPDATE -dct BULK_INSERT_UPDATE");
     }
 }

@@ -48,15 +48,15 @@ public class SimpleCompareCommand : FullCompareCommand
         // generator cache is read below.
         await TryAddingMigrationScriptAsync(
             compareProject: compareProject,
-            migrationScriptPath: MigrationUpdateScriptPath);
+            migrationUpdateScriptPath: MigrationUpdateScriptPath);
 
         await TrySaveUpdateScriptToFileAsync(
             compareProject: compareProject,
-            outputPath: OutputUpdateScriptPath);
+            outputUpdateScriptPath: OutputUpdateScriptPath);
 
         await TrySaveSeparatelyUpdateScriptsToFolderAsync(
             compareProject: compareProject,
-            folderPath: OutputSeparatelyUpdateScriptsFolderPath);
+            outputSeparatelyUpdateScriptsFolderPath: OutputSeparatelyUpdateScriptsFolderPath);
 
         if (!Silent)
         {
@@ -69,7 +69,7 @@ public class SimpleCompareCommand : FullCompareCommand
         // filtering.
         var updateScriptListItems = new List<VELTETOR.BaseDiff.ScriptGenerator.Model.ScriptItems.IUpdateScriptItem>();
         updateScriptListItems.Clear();
-        updateScriptListItems.AddRange(compareProject.UpdateScriptGenerator.GetListFromCache(UpdateScriptType.CreateInstawllObject));
+        updateScriptListItems.AddRange(compareProject.UpdateScriptGenerator.GetListFromCache(UpdateScriptType.CreateTable));
 
         // Titles of install-created objects are kept so the runtime lists below can skip the same
         // objects.
@@ -84,7 +84,7 @@ public class SimpleCompareCommand : FullCompareCommand
         }
 
         updateScriptListItems.Clear();
-        updateScriptListItems.AddRange(compareProject.UpdateScriptGenerator.GetListFromCache(UpdateScriptType.DeleteInstawllObject));
+        updateScriptListItems.AddRange(compareProject.UpdateScriptGenerator.GetListFromCache(UpdateScriptType.DropTable));
 
         // Install-deleted titles join the same list, so the skip set covers both created and
         // deleted objects.
@@ -106,7 +106,7 @@ public class SimpleCompareCommand : FullCompareCommand
         }
 
         updateScriptListItems.Clear();
-        updateScriptListItems.AddRange(compareProject.UpdateScriptGenerator.GetListFromCache(UpdateScriptType.UpdateInstallObject));
+        updateScriptListItems.AddRange(compareProject.UpdateScriptGenerator.GetListFromCache(UpdateScriptType.AlterColumn));
         // Runtime updates for objects already listed as created or deleted by install scripts are
         // dropped, so one object is never counted twice; the filter compares ObjectFullname
         // against the collected Title values.
@@ -122,7 +122,7 @@ public class SimpleCompareCommand : FullCompareCommand
 
         updateScriptListItems.Clear();
         // Runtime deletes are listed before runtime creates, and both use the same skip set.
-        updateScriptListItems.AddRange(compareProject.UpdateScriptGenerator.GetListFromCache(UpdateScriptType.DeleteRuntimeObject));
+        updateScriptListItems.AddRange(compareProject.UpdateScriptGenerator.GetListFromCache(UpdateScriptType.DropTrigger));
         updateScriptListItems = updateScriptListItems.Where(x => !createdObjectList.Contains(x.ObjectFullname)).ToList();
 
         foreach (var item in updateScriptListItems)
@@ -134,7 +134,7 @@ public class SimpleCompareCommand : FullCompareCommand
         }
 
         updateScriptListItems.Clear();
-        updateScriptListItems.AddRange(compareProject.UpdateScriptGenerator.GetListFromCache(UpdateScriptType.CreateRuntimeObject));
+        updateScriptListItems.AddRange(compareProject.UpdateScriptGenerator.GetListFromCache(UpdateScriptType.CreateTrigger));
         updateScriptListItems = updateScriptListItems.Where(x => !createdObjectList.Contains(x.ObjectFullname)).ToList();
 
         foreach (var item in updateScriptListItems)
