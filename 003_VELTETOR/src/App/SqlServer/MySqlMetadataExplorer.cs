@@ -187,16 +187,16 @@ namespace App.SqlServer
 
             while (sqlDataReader.Read())
             {
-                string columnName = sqlDataReader.GetString(0);
-                string dataType = sqlDataReader.IsDBNull(1) ? sqlDataReader.GetString(2) : sqlDataReader.GetString(1);
-                bool isNullable = sqlDataReader.GetString(3) == "PRI";
+                string columnName = sqlDataReader.GetString(1);
+                string dataType = sqlDataReader.GetString(5);
+                bool isNullable = sqlDataReader.GetString(10) == "YES";
                 string? columnDefault = sqlDataReader.IsDBNull(4) ? null : sqlDataReader.GetString(4);
-                string schemaName = sqlDataReader.GetString(5);
+                string schemaName = sqlDataReader.GetString(0);
                 string tableName = sqlDataReader.GetString(6);
                 string? collation = sqlDataReader.IsDBNull(7) ? null : sqlDataReader.GetString(7);                
                 int ordinalPosition = sqlDataReader.GetInt32(8);
                 bool isPrimaryKey = sqlDataReader.GetInt32(9) == 1;
-                bool isForeignKey = sqlDataReader.GetInt32(10) == 1;
+                bool isForeignKey = sqlDataReader.GetInt32(11) == 1;
 
                 columnMetadataList.Add(new ColumnMetadata(this, schemaName, tableName, columnName, dataType, isNullable, columnDefault, collation, ordinalPosition, isPrimaryKey, isForeignKey));
             }
@@ -345,7 +345,7 @@ namespace App.SqlServer
 
                 if (constraint == null)
                 {
-                    constraintMetadataList.Add(new ConstraintMetadata(this, schemaName, tableName, constraintName, columnName, constraintType, refTableSchema, refTable, refColumn, checkCondition));
+                    constraintMetadataList.Add(new ConstraintMetadata(this, schemaName, tableName, constraintName, columnName, constraintType, checkCondition, refTableSchema, refTable, refColumn));
                 }
                 else
                 {
@@ -414,19 +414,20 @@ namespace App.SqlServer
             while (sqlDataReader.Read())
             {
                 string schemaName = sqlDataReader.GetString(0);
-                string tableSchema = sqlDataReader.GetString(1);
-                string table = sqlDataReader.GetString(2);
-                bool isAfter = sqlDataReader.GetInt32(3) == 1;
-                bool isUpdate = sqlDataReader.GetInt32(4) == 1;
-                bool isInsert = sqlDataReader.GetInt32(5) == 1;
-                bool isDelete = sqlDataReader.GetInt32(6) == 1;
-                string timing = sqlDataReader.GetString(7);
-                bool isDisabled = sqlDataReader.GetInt32(8) == 1;
-                string? functionDefinition = sqlDataReader.IsDBNull(9) ? null : sqlDataReader.GetString(9);
-                string? definition = sqlDataReader.IsDBNull(10) ? null : sqlDataReader.GetString(10);
-                string? comment = sqlDataReader.IsDBNull(11) ? null : sqlDataReader.GetString(11);
+                string triggerName = sqlDataReader.GetString(2);
+                string tableSchema = sqlDataReader.GetString(3);
+                string table = sqlDataReader.GetString(4);
+                bool isAfter = sqlDataReader.GetInt32(5) == 1;
+                bool isUpdate = sqlDataReader.GetInt32(9) == 1;
+                bool isInsert = sqlDataReader.GetInt32(8) == 1;
+                bool isDelete = sqlDataReader.GetInt32(10) == 1;
+                string timing = sqlDataReader.GetString(12);
+                bool isDisabled = sqlDataReader.GetInt32(13) == 1;
+                string? functionDefinition = sqlDataReader.IsDBNull(16) ? null : sqlDataReader.GetString(16);
+                string? definition = sqlDataReader.IsDBNull(15) ? null : sqlDataReader.GetString(15);
+                string? comment = sqlDataReader.IsDBNull(17) ? null : sqlDataReader.GetString(17);
 
-                triggerMetadataList.Add(new TriggerMetadata(this, tableSchema, table, schemaName, isUpdate, isInsert, isAfter, timing, isDisabled, functionDefinition, isDelete, definition, comment));
+                triggerMetadataList.Add(new TriggerMetadata(this, tableSchema, table, triggerName, isUpdate, isDelete, isInsert, timing, !isDisabled, definition, false, null, functionDefinition));
             }
 
             
@@ -468,7 +469,7 @@ namespace App.SqlServer
                 string? outputType = sqlDataReader.IsDBNull(3) ? string.Empty : sqlDataReader.GetString(3);
                 string definition = sqlDataReader.GetString(4);                
 
-                functionMetadataList.Add(new FunctionMetadata(this, schemaName, routineName, argumentTypes, outputType, definition));
+                functionMetadataList.Add(new FunctionMetadata(this, schemaName, routineName, definition, argumentTypes, outputType));
             }
             
 
@@ -506,7 +507,7 @@ namespace App.SqlServer
                 string? definition = sqlDataReader.IsDBNull(3) ? null : sqlDataReader.GetString(3);         
                
 
-                storedProcedureMetadataList.Add(new StoredProcedureMetadata(this, schemaName, routineName, argumentTypes, definition));
+                storedProcedureMetadataList.Add(new StoredProcedureMetadata(this, schemaName, routineName, definition, argumentTypes));
             }
             
 
