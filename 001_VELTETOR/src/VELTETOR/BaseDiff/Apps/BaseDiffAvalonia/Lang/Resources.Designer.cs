@@ -2310,6 +2310,414 @@ namespace VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Lang {
             }
         }
         
+        public static string ClipboardTextUtil_CopyFailed {
+            get {
+                return ResourceManager.GetString("ClipboardTextUtil_CopyFailed", resourceCulture);
+            }
+        }
+        
+        public static string ClipboardTextUtil_NoClipboard {
+            get {
+                return ResourceManager.GetString("ClipboardTextUtil_NoClipboard", resourceCulture);
+            }
+        }
+        
+        public static string Dialog_ExportSchema_Title {
+            get {
+                return ResourceManager.GetString("Dialog_ExportSchema_Title", resourceCulture);
+            }
+        }
+        
+        public static string JsonDocumentView_ContentHostEmpty {
+            get {
+                return ResourceManager.GetString("JsonDocumentView_ContentHostEmpty", resourceCulture);
+            }
+        }
+        
+        public static string Log_Error_QueryTool_Execute {
+            get {
+                return ResourceManager.GetString("Log_Error_QueryTool_Execute", resourceCulture);
+            }
+        }
+        
+        public static string Log_Error_QueryTool_ExportCsvFailed {
+            get {
+                return ResourceManager.GetString("Log_Error_QueryTool_ExportCsvFailed", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOption_Date_Name {
+            get {
+                return ResourceManager.GetString("MetadataOption_Date_Name", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOption_DestroyAndRecreateFK_Name {
+            get {
+                return ResourceManager.GetString("MetadataOption_DestroyAndRecreateFK_Name", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOption_DestroyAndRecreatePKAndUniqueConstraints_Name {
+            get {
+                return ResourceManager.GetString("MetadataOption_DestroyAndRecreatePKAndUniqueConstraints_Name", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOption_DestroyAndRecreateTriggers_Name {
+            get {
+                return ResourceManager.GetString("MetadataOption_DestroyAndRecreateTriggers_Name", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOption_DestroyAndRecreateViews_Name {
+            get {
+                return ResourceManager.GetString("MetadataOption_DestroyAndRecreateViews_Name", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOption_FiscalNumber_Name {
+            get {
+                return ResourceManager.GetString("MetadataOption_FiscalNumber_Name", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOption_Float_Name {
+            get {
+                return ResourceManager.GetString("MetadataOption_Float_Name", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOption_IdentifyPeopleByKeyWords_Name {
+            get {
+                return ResourceManager.GetString("MetadataOption_IdentifyPeopleByKeyWords_Name", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOption_Integer_Name {
+            get {
+                return ResourceManager.GetString("MetadataOption_Integer_Name", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOption_Money_Name {
+            get {
+                return ResourceManager.GetString("MetadataOption_Money_Name", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOption_NationalNumber_Name {
+            get {
+                return ResourceManager.GetString("MetadataOption_NationalNumber_Name", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOption_Passport_Name {
+            get {
+                return ResourceManager.GetString("MetadataOption_Passport_Name", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOption_People_Name {
+            get {
+                return ResourceManager.GetString("MetadataOption_People_Name", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOption_Percentage_Name {
+            get {
+                return ResourceManager.GetString("MetadataOption_Percentage_Name", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOption_SaveHistoryOfChangesOnPeople_Name {
+            get {
+                return ResourceManager.GetString("MetadataOption_SaveHistoryOfChangesOnPeople_Name", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOption_SqlFormatting_Name {
+            get {
+                return ResourceManager.GetString("MetadataOption_SqlFormatting_Name", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOptionsCategory_CollectData {
+            get {
+                return ResourceManager.GetString("MetadataOptionsCategory_CollectData", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOptionsCategory_Compare {
+            get {
+                return ResourceManager.GetString("MetadataOptionsCategory_Compare", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOptionsCategory_Documentation {
+            get {
+                return ResourceManager.GetString("MetadataOptionsCategory_Documentation", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOptionsCategory_Filter {
+            get {
+                return ResourceManager.GetString("MetadataOptionsCategory_Filter", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOptionsCategory_Formatting {
+            get {
+                return ResourceManager.GetString("MetadataOptionsCategory_Formatting", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOptionsCategory_General {
+            get {
+                return ResourceManager.GetString("MetadataOptionsCategory_General", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOptionsCategory_Generation {
+            get {
+                return ResourceManager.GetString("MetadataOptionsCategory_Generation", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOptionsCategory_ObfuscateData {
+            get {
+                return ResourceManager.GetString("MetadataOptionsCategory_ObfuscateData", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOptionsCategory_Report {
+            get {
+                return ResourceManager.GetString("MetadataOptionsCategory_Report", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOptionsCategory_Restore {
+            get {
+                return ResourceManager.GetString("MetadataOptionsCategory_Restore", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOptionsCategory_SchemaEvolution {
+            get {
+                return ResourceManager.GetString("MetadataOptionsCategory_SchemaEvolution", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOptionsCategory_TestData {
+            get {
+                return ResourceManager.GetString("MetadataOptionsCategory_TestData", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOptionsCategory_Validate {
+            get {
+                return ResourceManager.GetString("MetadataOptionsCategory_Validate", resourceCulture);
+            }
+        }
+        
+        public static string ScriptBuildHelper_Debug_SourceTablesEmptyFallback {
+            get {
+                return ResourceManager.GetString("ScriptBuildHelper_Debug_SourceTablesEmptyFallback", resourceCulture);
+            }
+        }
+        
+        public static string ScriptBuildHelper_TextEditor_Language {
+            get {
+                return ResourceManager.GetString("ScriptBuildHelper_TextEditor_Language", resourceCulture);
+            }
+        }
+        
+        public static string ScriptViewer_ErrorExecutingScript {
+            get {
+                return ResourceManager.GetString("ScriptViewer_ErrorExecutingScript", resourceCulture);
+            }
+        }
+        
+        public static string ScriptViewer_ErrorLoadScriptViewer {
+            get {
+                return ResourceManager.GetString("ScriptViewer_ErrorLoadScriptViewer", resourceCulture);
+            }
+        }
+        
+        public static string ScriptViewer_ErrorSaveScriptClipboard {
+            get {
+                return ResourceManager.GetString("ScriptViewer_ErrorSaveScriptClipboard", resourceCulture);
+            }
+        }
+        
+        public static string ScriptViewer_ErrorSaveScriptFile {
+            get {
+                return ResourceManager.GetString("ScriptViewer_ErrorSaveScriptFile", resourceCulture);
+            }
+        }
+        
+        public static string ScriptViewer_ErrorScriptSeparateFile {
+            get {
+                return ResourceManager.GetString("ScriptViewer_ErrorScriptSeparateFile", resourceCulture);
+            }
+        }
+        
+        public static string SqlFileExtension {
+            get {
+                return ResourceManager.GetString("SqlFileExtension", resourceCulture);
+            }
+        }
+        
+        public static string Telemetry_Export_Copy {
+            get {
+                return ResourceManager.GetString("Telemetry_Export_Copy", resourceCulture);
+            }
+        }
+        
+        public static string Telemetry_Export_Save {
+            get {
+                return ResourceManager.GetString("Telemetry_Export_Save", resourceCulture);
+            }
+        }
+        
+        public static string Telemetry_Export_Unknown {
+            get {
+                return ResourceManager.GetString("Telemetry_Export_Unknown", resourceCulture);
+            }
+        }
+        
+        public static string Telemetry_Platform_Linux {
+            get {
+                return ResourceManager.GetString("Telemetry_Platform_Linux", resourceCulture);
+            }
+        }
+        
+        public static string Telemetry_Platform_Unknown {
+            get {
+                return ResourceManager.GetString("Telemetry_Platform_Unknown", resourceCulture);
+            }
+        }
+        
+        public static string Telemetry_Platform_Windows {
+            get {
+                return ResourceManager.GetString("Telemetry_Platform_Windows", resourceCulture);
+            }
+        }
+        
+        public static string Telemetry_Platform_macOS {
+            get {
+                return ResourceManager.GetString("Telemetry_Platform_macOS", resourceCulture);
+            }
+        }
+        
+        public static string Telemetry_UnknownVersion {
+            get {
+                return ResourceManager.GetString("Telemetry_UnknownVersion", resourceCulture);
+            }
+        }
+        
+        public static string UpdateChecker_Log_CheckFailed {
+            get {
+                return ResourceManager.GetString("UpdateChecker_Log_CheckFailed", resourceCulture);
+            }
+        }
+        
+        public static string UpdateChecker_Log_DialogServiceOpenFailed {
+            get {
+                return ResourceManager.GetString("UpdateChecker_Log_DialogServiceOpenFailed", resourceCulture);
+            }
+        }
+        
+        public static string UpdateChecker_Url_OfficialWebsite {
+            get {
+                return ResourceManager.GetString("UpdateChecker_Url_OfficialWebsite", resourceCulture);
+            }
+        }
+        
+        public static string UpdateDialog_Log_DownloadFailed {
+            get {
+                return ResourceManager.GetString("UpdateDialog_Log_DownloadFailed", resourceCulture);
+            }
+        }
+        
+        public static string UpdateDialog_Log_OpenChangelogFailed {
+            get {
+                return ResourceManager.GetString("UpdateDialog_Log_OpenChangelogFailed", resourceCulture);
+            }
+        }
+        
+        public static string Updates_Json_NameWithExtension {
+            get {
+                return ResourceManager.GetString("Updates_Json_NameWithExtension", resourceCulture);
+            }
+        }
+        
+        public static string Updates_Json_ServerUrl {
+            get {
+                return ResourceManager.GetString("Updates_Json_ServerUrl", resourceCulture);
+            }
+        }
+        
+        public static string MessageDialog_Ok {
+            get {
+                return ResourceManager.GetString("MessageDialog_Ok", resourceCulture);
+            }
+        }
+        
+        public static string MessageDialog_Yes {
+            get {
+                return ResourceManager.GetString("MessageDialog_Yes", resourceCulture);
+            }
+        }
+        
+        public static string MessageDialog_No {
+            get {
+                return ResourceManager.GetString("MessageDialog_No", resourceCulture);
+            }
+        }
+        
+        public static string DatabaseConnectionsWindow_BrowseFilePickerTitle {
+            get {
+                return ResourceManager.GetString("DatabaseConnectionsWindow_BrowseFilePickerTitle", resourceCulture);
+            }
+        }
+        
+        public static string DatabaseConnectionsWindow_BrowseFileFilterJsonFiles {
+            get {
+                return ResourceManager.GetString("DatabaseConnectionsWindow_BrowseFileFilterJsonFiles", resourceCulture);
+            }
+        }
+        
+        public static string FilePicker_SQLiteOpenTitle {
+            get {
+                return ResourceManager.GetString("FilePicker_SQLiteOpenTitle", resourceCulture);
+            }
+        }
+        
+        public static string FilePicker_SQLiteFileType {
+            get {
+                return ResourceManager.GetString("FilePicker_SQLiteFileType", resourceCulture);
+            }
+        }
+        
+        public static string FilePicker_ExportSchemaTitle {
+            get {
+                return ResourceManager.GetString("FilePicker_ExportSchemaTitle", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOption_DestroyAndRecreate_Name {
+            get {
+                return ResourceManager.GetString("MetadataOption_DestroyAndRecreate_Name", resourceCulture);
+            }
+        }
+        
+        public static string MetadataOption_Text_Name {
+            get {
+                return ResourceManager.GetString("MetadataOption_Text_Name", resourceCulture);
+            }
+        }
+        
         public static string GetString(string name) {
             return ResourceManager.GetString(name, resourceCulture) ?? name;
         }
