@@ -1884,6 +1884,12 @@ namespace VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Lang {
             }
         }
         
+        public static string ScriptBuildHelper_IdentityAlways {
+            get {
+                return ResourceManager.GetString("ScriptBuildHelper_IdentityAlways", resourceCulture);
+            }
+        }
+        
         public static string ScriptBuildHelper_TableName {
             get {
                 return ResourceManager.GetString("ScriptBuildHelper_TableName", resourceCulture);

@@ -77,7 +77,7 @@ public partial class MainWindow : Window
     {
         var project = CompareProject;
         var hasProject = project != null;
-        foreach (var control in new Control[] { SaveMenuItem, SaveAsMenuItem, ExportSourceMenuItem, ExportDestinationMenuItem, OptionsMenuItem, RefreshMenuItem, SaveButton, SaveAsButton, OptionsButton, RefreshButton })
+        foreach (var control in new Control[] { SaveMenuItem, SaveAsMenuItem, ExportSourceMenuItem, ExportDestinationMenuItem, OptionsMenuItem, RefreshMenuItem, SaveButton, SaveAsButton, OptionsButton, RefreshButton, SearchBox, SearchButton })
         {
             control.IsEnabled = hasProject;
         }
@@ -270,6 +270,22 @@ public partial class MainWindow : Window
         }
 
         ShowProject();
+    }
+
+    /// <summary>
+    /// Opens the query tool on the destination database with the first table whose name holds the
+    /// search text selected.
+    /// </summary>
+    private void Search_Click(object? sender, RoutedEventArgs e)
+    {
+        var project = CompareProject;
+        if (project?.DestinationMetadataExplorer == null || string.IsNullOrWhiteSpace(SearchBox.Text))
+            return;
+
+        var queryTool = new QueryToolWindow();
+        queryTool.SetData(project.DestinationMetadataExplorer, project.DestinationSchemas);
+        queryTool.SearchTable(SearchBox.Text);
+        queryTool.Show(this);
     }
 
     #endregion

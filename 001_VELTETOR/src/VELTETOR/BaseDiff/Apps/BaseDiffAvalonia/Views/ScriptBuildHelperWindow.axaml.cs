@@ -245,7 +245,7 @@ public partial class ScriptBuildHelperWindow : Window
             RegistryOptions registryOptions = new(ThemeName.DarkPlus);
             // The language is looked up by a file extension taken from the resources, not by a
             // language id.
-            Language language = registryOptions.GetLanguageByExtension(Resources.ScriptBuildHelper_TextEditor_Language);
+            Language language = registryOptions.GetLanguageByExtension(Lang.Resources.ScriptBuildHelper_TextEditor_Language);
 
             string? scopeName = registryOptions.GetScopeByLanguageId(language.Id);
             TextMate.Installation? textMateInstallation = selectQueryEditor.InstallTextMate(registryOptions);
@@ -300,14 +300,14 @@ public partial class ScriptBuildHelperWindow : Window
         TableMetadata? tableName = tableRenameCombo.SelectedItem as TableMetadata;
         if (tableName == null)
         {
-            _logger.LogWarning(Resources.ScriptBuildHelper_Warning_TableNotSelected);
+            _logger.LogWarning(Lang.Resources.ScriptBuildHelper_Warning_TableNotSelected);
             return;
         }
 
         string? newTableName = newTableNameBox.Text?.Trim();
         if (string.IsNullOrWhiteSpace(newTableName))
         {
-            _logger.LogWarning(Resources.ScriptBuildHelper_Warning_NewTableNameNotSpecified);
+            _logger.LogWarning(Lang.Resources.ScriptBuildHelper_Warning_NewTableNameNotSpecified);
             return;
         }
 
@@ -362,14 +362,14 @@ public partial class ScriptBuildHelperWindow : Window
         ColumnMetadata? columnMetadata = sourceColumnCombo.SelectedItem as ColumnMetadata;
         if (columnMetadata == null)
         {
-            _logger.LogWarning(Resources.ScriptBuildHelper_Warning_TableColumnNotSelected);
+            _logger.LogWarning(Lang.Resources.ScriptBuildHelper_Warning_TableColumnNotSelected);
             return;
         }
 
         string? newColumnName = newColumnNameBox.Text?.Trim();
         if (string.IsNullOrWhiteSpace(newColumnName))
         {
-            _logger.LogWarning(Resources.ScriptBuildHelper_Warning_NewColumnNameNotSpecified);
+            _logger.LogWarning(Lang.Resources.ScriptBuildHelper_Warning_NewColumnNameNotSpecified);
             return;
         }
 
@@ -418,14 +418,14 @@ public partial class ScriptBuildHelperWindow : Window
         ColumnMetadata? columnMetadata = changeTypeColumnCombo.SelectedItem as ColumnMetadata;
         if (columnMetadata == null)
         {
-            _logger.LogWarning(Resources.ScriptBuildHelper_Warning_TableColumnNotSelected);
+            _logger.LogWarning(Lang.Resources.ScriptBuildHelper_Warning_TableColumnNotSelected);
             return;
         }
 
         string? newColumnDataType = newDataTypeBox.Text?.Trim();
         if (string.IsNullOrWhiteSpace(newColumnDataType))
         {
-            _logger.LogWarning(Resources.ScriptBuildHelper_Warning_NewDataTypeNotSpecified);
+            _logger.LogWarning(Lang.Resources.ScriptBuildHelper_Warning_NewDataTypeNotSpecified);
             return;
         }
 
@@ -475,14 +475,14 @@ public partial class ScriptBuildHelperWindow : Window
         ConstraintMetadata? constraintMetadata = constraintCombo.SelectedItem as ConstraintMetadata;
         if (constraintMetadata == null)
         {
-            _logger.LogWarning(Resources.ScriptBuildHelper_Warning_TableConstraintNotSelected);
+            _logger.LogWarning(Lang.Resources.ScriptBuildHelper_Warning_TableConstraintNotSelected);
             return;
         }
 
         string? newConstraintName = newConstraintNameBox.Text?.Trim();
         if (string.IsNullOrWhiteSpace(newConstraintName))
         {
-            _logger.LogWarning(Resources.ScriptBuildHelper_Warning_NewConstraintNameNotSpecified);
+            _logger.LogWarning(Lang.Resources.ScriptBuildHelper_Warning_NewConstraintNameNotSpecified);
             return;
         }
 
@@ -560,35 +560,35 @@ public partial class ScriptBuildHelperWindow : Window
         ColumnMetadata? sourceColumn = copySourceColumnCombo.SelectedItem as ColumnMetadata;
         if (sourceColumn == null)
         {
-            _logger.LogWarning(Resources.ScriptBuildHelper_Warning_SourceColumnNameNotSpecified);
+            _logger.LogWarning(Lang.Resources.ScriptBuildHelper_Warning_SourceColumnNameNotSpecified);
             return;
         }
 
         ColumnMetadata? sourceIntegrityColumn = copyIntegrityColumnCombo.SelectedItem as ColumnMetadata;
         if (sourceIntegrityColumn == null)
         {
-            _logger.LogWarning(Resources.ScriptBuildHelper_Warning_SourceColumnIntegrityNameNotSpecified);
+            _logger.LogWarning(Lang.Resources.ScriptBuildHelper_Warning_SourceColumnIntegrityNameNotSpecified);
             return;
         }
 
         TableMetadata? destinationTable = copyDestinationTableCombo.SelectedItem as TableMetadata;
         if (destinationTable == null)
         {
-            _logger.LogWarning(Resources.ScriptBuildHelper_Warning_DestinationTableNameNotSpecified);
+            _logger.LogWarning(Lang.Resources.ScriptBuildHelper_Warning_DestinationTableNameNotSpecified);
             return;
         }
 
         string? newColumnName = destinationColumnNameBox.Text?.Trim();
         if (string.IsNullOrWhiteSpace(newColumnName))
         {
-            _logger.LogWarning(Resources.ScriptBuildHelper_Warning_DestinationColumnNameNotSpecified);
+            _logger.LogWarning(Lang.Resources.ScriptBuildHelper_Warning_DestinationColumnNameNotSpecified);
             return;
         }
 
         ColumnMetadata? destinationIntegrityColumn = destinationIntegrityColumnCombo.SelectedItem as ColumnMetadata;
         if (destinationIntegrityColumn == null)
         {
-            _logger.LogWarning(Resources.ScriptBuildHelper_Warning_DestinationColumnIntegrityNameNotSpecified);
+            _logger.LogWarning(Lang.Resources.ScriptBuildHelper_Warning_DestinationColumnIntegrityNameNotSpecified);
             return;
         }
 
@@ -630,7 +630,7 @@ public partial class ScriptBuildHelperWindow : Window
         ColumnMetadata? columnMetadata = identityColumnCombo.SelectedItem as ColumnMetadata;
         if (columnMetadata == null)
         {
-            _logger.LogWarning(Resources.ScriptBuildHelper_Warning_TableColumnNotSelected);
+            _logger.LogWarning(Lang.Resources.ScriptBuildHelper_Warning_TableColumnNotSelected);
             return;
         }
 
@@ -660,7 +660,7 @@ public partial class ScriptBuildHelperWindow : Window
         string selectQuery = GetEditorText(selectQueryEditor).Trim();
         if (string.IsNullOrWhiteSpace(selectQuery))
         {
-            _logger.LogWarning(Resources.ScriptBuildHelper_Warning_SelectQueryNotSpecified);
+            _logger.LogWarning(Lang.Resources.ScriptBuildHelper_Warning_SelectQueryNotSpecified);
             return;
         }
 
@@ -682,7 +682,7 @@ public partial class ScriptBuildHelperWindow : Window
             // the empty value at that point.
             if (string.IsNullOrWhiteSpace(Output))
             {
-                _logger.LogWarning(Resources.ScriptBuildHelper_Warning_InsertQueriesNotGenerated);
+                _logger.LogWarning(Lang.Resources.ScriptBuildHelper_Warning_InsertQueriesNotGenerated);
                 return;
             }
 
@@ -690,7 +690,7 @@ public partial class ScriptBuildHelperWindow : Window
         }
         catch (Exception ex)
         {
-            _logger.LogError(ex, Resources.ScriptBuildHelper_Error_InsertQueriesGenerationFailed);
+            _logger.LogError(ex, Lang.Resources.ScriptBuildHelper_Error_InsertQueriesGenerationFailed);
         }
     }
 
@@ -740,7 +740,7 @@ public partial class ScriptBuildHelperWindow : Window
         // merged list is then re-sorted by table name only, so tables with the same name in
         // different schemas end up next to each other.
         return destinationTables.Concat(sourceTables)
-            .GroupBy(m => m.FullName, StringComparer.OrdinalIgnoreCase)
+            .GroupBy(m => m.ToString(), StringComparer.OrdinalIgnoreCase)
             .Select(g => g.First())
             .OrderBy(m => m.TableName)
             .ToList();
@@ -765,7 +765,7 @@ public partial class ScriptBuildHelperWindow : Window
         // empty list without a message.
         if (destinationTables.Count > 0)
         {
-            _logger.LogDebug(Resources.ScriptBuildHelper_Debug_SourceTablesEmptyFallback);
+            _logger.LogDebug(Lang.Resources.ScriptBuildHelper_Debug_SourceTablesEmptyFallback);
         }
 
         return destinationTables;
