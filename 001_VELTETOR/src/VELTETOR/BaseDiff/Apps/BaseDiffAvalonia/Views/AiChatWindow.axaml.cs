@@ -12,7 +12,7 @@ using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Infrastructure.Settings;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Interop;
 using VELTETOR.BaseDiff.ScriptGenerator.AiAssist.Chat;
 using VELTETOR.BaseDiff.ScriptGenerator.AiAssist.Shared;
-using Markdown.Avalonia.Full;
+using Markdown.Avalonia;
 
 namespace VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Views;
 
@@ -263,10 +263,10 @@ public partial class AiChatWindow : Window
     {
         if (client is not null) return client;
 
-        // With no configuration there are no real options, so a default OpenAI client is created
-        // only to hold the history and the hint. EnsureClient(options) replaces it once settings
-        // are usable.
-        var defaults = AiChatClientFactory.CreateDefaultOptions(AiProvider.OpenAi);
+        // With no configuration there are no real options, so a default client of the default
+        // provider (which needs no API key) is created only to hold the history and the hint.
+        // EnsureClient(options) replaces it once settings are usable.
+        var defaults = AiChatClientFactory.CreateDefaultOptions(AiChatClientFactory.DefaultAiProvider);
         client = AiChatClientFactory.Create(defaults);
         client.ChatHistory.Changed += OnHistoryChanged;
         return client;

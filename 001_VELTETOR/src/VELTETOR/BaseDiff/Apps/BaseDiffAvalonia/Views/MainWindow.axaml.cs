@@ -239,6 +239,32 @@ public partial class MainWindow : Window
         ViewLayoutSettings.SaveStatusBarVisible(StatusMatchBar.IsVisible);
     }
 
+    /// <summary>
+    /// The one AI chat window, while it is open.
+    /// </summary>
+    internal AiChatWindow? AiChatWindow { get; private set; }
+
+    /// <summary>
+    /// Opens the AI chat, or brings the open one to the front.
+    /// </summary>
+    private void AiChat_Click(object? sender, RoutedEventArgs e)
+    {
+        if (AiChatWindow != null)
+        {
+            AiChatWindow.Activate();
+            return;
+        }
+
+        AiChatWindow = new AiChatWindow();
+        AiChatWindow.Closed += (_, _) => AiChatWindow = null;
+        AiChatWindow.Show();
+    }
+
+    private async void AiChatSettings_Click(object? sender, RoutedEventArgs e)
+    {
+        await new AiChatSettingsWindow().ShowDialog<bool>(this);
+    }
+
     #endregion
 
     #region Tools
