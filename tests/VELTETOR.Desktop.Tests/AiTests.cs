@@ -36,7 +36,7 @@ public class AiTests : IClassFixture<AiServerFixture>
     /// <summary>
     /// Lets the dispatcher run until the condition holds (the requests answer on other threads).
     /// </summary>
-    private static async Task Until(Func<bool> condition)
+    internal static async Task Until(Func<bool> condition)
     {
         for (var waited = 0; !condition(); waited += 20)
         {

@@ -6,6 +6,7 @@ using Avalonia.Markup.Xaml;
 using Avalonia.Styling;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Infrastructure.Logging;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Infrastructure.Settings;
+using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Infrastructure.Updates;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Interop;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Views;
 
@@ -26,8 +27,8 @@ public partial class App : Application
 
     /// <summary>
     /// Starts, in this order, what nothing else starts: logging, the saved language and theme, the
-    /// clipboard copy handlers, and with a desktop lifetime the main window and the project given as
-    /// first argument.
+    /// clipboard copy handlers, and with a desktop lifetime the main window, the project given as
+    /// first argument and the update check.
     /// </summary>
     internal void StartUp(IClassicDesktopStyleApplicationLifetime? desktop)
     {
@@ -52,8 +53,8 @@ public partial class App : Application
             mainWindow.Opened += async (_, _) => await mainWindow.OpenProjectAsync(startupProjectPath);
         }
 
-        // The update check (Infrastructure.Updates.UpdateChecker) follows here once its dialog is
-        // built (see README).
+        // Then the update check, which shows its dialog over the main window at most once a day.
+        mainWindow.Opened += async (_, _) => await UpdateChecker.CheckForUpdatesAsync(showDialogAutomatically: true, mainWindow);
     }
 
     /// <summary>

@@ -12,6 +12,7 @@ using Avalonia.Styling;
 using Microsoft.Extensions.Logging;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Infrastructure.Logging;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Infrastructure.Settings;
+using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Infrastructure.Updates;
 using VELTETOR.BaseDiff.MetadataExplorer.Model;
 using VELTETOR.BaseDiff.MetadataExplorer.Model.MetadataObjects;
 using VELTETOR.BaseDiff.ScriptGenerator;
@@ -367,6 +368,21 @@ public partial class MainWindow : Window
             desktop.MainWindow = next;
         next.Show();
         Close();
+    }
+
+    #endregion
+
+    #region Help
+
+    /// <summary>
+    /// Asks the update feed at once; a newer version, even one that was ignored, shows the update
+    /// dialog.
+    /// </summary>
+    private async void CheckForUpdates_Click(object? sender, RoutedEventArgs e)
+    {
+        var update = await UpdateChecker.CheckForUpdatesAsync(showDialogAutomatically: false, this);
+        if (update is { } found)
+            await UpdateDialog.ShowAsync(this, found.updateInfo, found.downloadUrl);
     }
 
     #endregion

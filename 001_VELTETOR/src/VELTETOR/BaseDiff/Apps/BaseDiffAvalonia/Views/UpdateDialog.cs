@@ -56,17 +56,17 @@ public partial class UpdateDialog : Window
 
         if (headerMessage != null)
         {
-            headerMessage.Text = Resources.UpdateDialog_Updated;
+            headerMessage.Text = Lang.Resources.UpdateDialog_Updated;
         }
 
         if (releasedMessage != null)
         {
-            releasedMessage.Text = string.Format(Resources.UpdateDialog_Released, appName + " " + versionForDisplay);
+            releasedMessage.Text = string.Format(Lang.Resources.UpdateDialog_Released, appName + " " + versionForDisplay);
         }
 
         if (downloadInfo != null)
         {
-            downloadInfo.Text = Resources.UpdateDialog_DownloadNow;
+            downloadInfo.Text = Lang.Resources.UpdateDialog_DownloadNow;
         }
     }
 
@@ -98,7 +98,7 @@ public partial class UpdateDialog : Window
         }
         catch (Exception ex)
         {
-            Logger.LogError(ex, Resources.UpdateDialog_Log_OpenChangelogFailed);
+            Logger.LogError(ex, Lang.Resources.UpdateDialog_Log_OpenChangelogFailed);
         }
     }
 
@@ -140,19 +140,19 @@ public partial class UpdateDialog : Window
                 var topLevel = TopLevel.GetTopLevel(this);
                 if (topLevel?.StorageProvider == null)
                 {
-                    Logger.LogWarning(Resources.UpdateDialog_Log_NoStorageProvider);
+                    Logger.LogWarning(Lang.Resources.UpdateDialog_Log_NoStorageProvider);
                     if (progressText != null)
-                        progressText.Text = Resources.UpdateDialog_CannotPickSaveLocation;
+                        progressText.Text = Lang.Resources.UpdateDialog_CannotPickSaveLocation;
                     return;
                 }
 
                 var defaultName = SanitizeFileNamePart(_latestVersion);
                 var saveOptions = new FilePickerSaveOptions
                 {
-                    Title = Resources.UpdateDialog_SavePortableZipTitle,
+                    Title = Lang.Resources.UpdateDialog_SavePortableZipTitle,
                     FileTypeChoices = new[]
                     {
-                        new FilePickerFileType(Resources.UpdateDialog_FileTypeZip)
+                        new FilePickerFileType(Lang.Resources.UpdateDialog_FileTypeZip)
                         {
                             Patterns = new[] { "*.zip" }
                         }
@@ -165,7 +165,7 @@ public partial class UpdateDialog : Window
                 if (file == null)
                 {
                     if (progressText != null)
-                        progressText.Text = Resources.UpdateDialog_DownloadNow;
+                        progressText.Text = Lang.Resources.UpdateDialog_DownloadNow;
                     return;
                 }
 
@@ -173,7 +173,7 @@ public partial class UpdateDialog : Window
                 if (selectedPath == null)
                 {
                     if (progressText != null)
-                        progressText.Text = Resources.UpdateDialog_DownloadNow;
+                        progressText.Text = Lang.Resources.UpdateDialog_DownloadNow;
                     return;
                 }
 
@@ -189,7 +189,7 @@ public partial class UpdateDialog : Window
 
             if (progressText != null)
             {
-                progressText.Text = Resources.UpdateDialog_Downloading;
+                progressText.Text = Lang.Resources.UpdateDialog_Downloading;
             }
 
             using var handler = new HttpClientHandler
@@ -229,11 +229,11 @@ public partial class UpdateDialog : Window
         }
         catch (Exception ex)
         {
-            Logger.LogError(ex, Resources.UpdateDialog_Log_DownloadFailed);
+            Logger.LogError(ex, Lang.Resources.UpdateDialog_Log_DownloadFailed);
             DeleteFileIfExists(tempPath);
             if (progressText != null)
             {
-                progressText.Text = string.Format(Resources.UpdateDialog_DownloadFailed, ex.Message);
+                progressText.Text = string.Format(Lang.Resources.UpdateDialog_DownloadFailed, ex.Message);
             }
         }
         finally

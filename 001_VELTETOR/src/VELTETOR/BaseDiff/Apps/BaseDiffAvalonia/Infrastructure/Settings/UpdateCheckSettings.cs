@@ -8,6 +8,17 @@ public static class UpdateCheckSettings
 {
     private const string LastUpdateCheckKey = "LastUpdateCheckDate";
     private const string IgnoredVersionsKey = "IgnoredVersions";
+    private const string FeedUrlKey = "UpdateFeedUrl";
+
+    /// <summary>
+    /// The address of the update feed (the whole URL of its JSON) when the settings file gives
+    /// one, so a run can point the check at another server; otherwise null. Nothing writes it.
+    /// </summary>
+    public static string? LoadFeedUrl()
+    {
+        var options = AppSettingsStorage.ReadSettings();
+        return options.TryGetValue(FeedUrlKey, out var value) && !string.IsNullOrWhiteSpace(value) ? value.Trim() : null;
+    }
 
     public static DateTime? LoadLastUpdateCheckDate()
     {

@@ -76,15 +76,14 @@ namespace VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Infrastructure.Updates
                     return null;
 
                 // Compared against the manifest below; a missing LatestVersion falls back to this
-                // version formatted with four parts, which then compares equal and reports no
-                // update.
+                // version, which then compares equal and reports no update.
                 Version currentVersion = GetCurrentVersion();
 
                 // Retrieve the latest version information
                 UpdateInfo updateInfo = await GetLatestVersionAsync();
 
                 // Check if a newer version is available
-                if (Version.Parse(updateInfo.LatestVersion ?? currentVersion.ToString(4)) <= currentVersion)
+                if (Version.Parse(updateInfo.LatestVersion ?? currentVersion.ToString()) <= currentVersion)
                     return null;
 
                 var downloadUrl = GetLocallyApplicableDownloadUrl(updateInfo);
@@ -164,9 +163,12 @@ namespace VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Infrastructure.Updates
             };
 
             using HttpClient httpClient = new(httpClientHandler);
+            // The feed's address comes from the resources unless the settings file overrides it.
+            string feedUrl = UpdateCheckSettings.LoadFeedUrl()
+                ?? $"{Lang.Resources.Updates_Json_ServerUrl}{Lang.Resources.Updates_Json_NameWithExtension}";
             // The millisecond timestamp query makes each request URL unique so caches and proxies
             // cannot serve a stale manifest.
-            string json = await httpClient.GetStringAsync($"{Lang.Resources.Updates_Json_ServerUrl}{Lang.Resources.Updates_Json_NameWithExtension}?t={DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()}");
+            string json = await httpClient.GetStringAsync($"{feedUrl}?t={DateTimeOffset.UtcNow.ToUnixTimeMilliseconds()}");
 
             // A JSON body of literal null deserializes to null and is turned into an exception, so
             // callers never receive a null UpdateInfo.
