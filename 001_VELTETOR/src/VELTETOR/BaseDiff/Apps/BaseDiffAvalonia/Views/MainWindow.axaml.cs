@@ -12,6 +12,7 @@ using Avalonia.Styling;
 using Microsoft.Extensions.Logging;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Infrastructure.Logging;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Infrastructure.Settings;
+using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Infrastructure.Updates;
 using VELTETOR.BaseDiff.MetadataExplorer.Model;
 using VELTETOR.BaseDiff.MetadataExplorer.Model.MetadataObjects;
 using VELTETOR.BaseDiff.ScriptGenerator;
@@ -77,7 +78,7 @@ public partial class MainWindow : Window
     {
         var project = CompareProject;
         var hasProject = project != null;
-        foreach (var control in new Control[] { SaveMenuItem, SaveAsMenuItem, ExportSourceMenuItem, ExportDestinationMenuItem, OptionsMenuItem, RefreshMenuItem, SaveButton, SaveAsButton, OptionsButton, RefreshButton })
+        foreach (var control in new Control[] { SaveMenuItem, SaveAsMenuItem, ExportSourceMenuItem, ExportDestinationMenuItem, OptionsMenuItem, RefreshMenuItem, SaveButton, SaveAsButton, OptionsButton, RefreshButton, SearchBox, SearchButton })
         {
             control.IsEnabled = hasProject;
         }
@@ -239,6 +240,32 @@ public partial class MainWindow : Window
         ViewLayoutSettings.SaveStatusBarVisible(StatusMatchBar.IsVisible);
     }
 
+    /// <summary>
+    /// The one AI chat window, while it is open.
+    /// </summary>
+    internal AiChatWindow? AiChatWindow { get; private set; }
+
+    /// <summary>
+    /// Opens the AI chat, or brings the open one to the front.
+    /// </summary>
+    private void AiChat_Click(object? sender, RoutedEventArgs e)
+    {
+        if (AiChatWindow != null)
+        {
+            AiChatWindow.Activate();
+            return;
+        }
+
+        AiChatWindow = new AiChatWindow();
+        AiChatWindow.Closed += (_, _) => AiChatWindow = null;
+        AiChatWindow.Show();
+    }
+
+    private async void AiChatSettings_Click(object? sender, RoutedEventArgs e)
+    {
+        await new AiChatSettingsWindow().ShowDialog<bool>(this);
+    }
+
     #endregion
 
     #region Tools
@@ -270,6 +297,22 @@ public partial class MainWindow : Window
         }
 
         ShowProject();
+    }
+
+    /// <summary>
+    /// Opens the query tool on the destination database with the first table whose name holds the
+    /// search text selected.
+    /// </summary>
+    private void Search_Click(object? sender, RoutedEventArgs e)
+    {
+        var project = CompareProject;
+        if (project?.DestinationMetadataExplorer == null || string.IsNullOrWhiteSpace(SearchBox.Text))
+            return;
+
+        var queryTool = new QueryToolWindow();
+        queryTool.SetData(project.DestinationMetadataExplorer, project.DestinationSchemas);
+        queryTool.SearchTable(SearchBox.Text);
+        queryTool.Show(this);
     }
 
     #endregion
@@ -325,6 +368,21 @@ public partial class MainWindow : Window
             desktop.MainWindow = next;
         next.Show();
         Close();
+    }
+
+    #endregion
+
+    #region Help
+
+    /// <summary>
+    /// Asks the update feed at once; a newer version, even one that was ignored, shows the update
+    /// dialog.
+    /// </summary>
+    private async void CheckForUpdates_Click(object? sender, RoutedEventArgs e)
+    {
+        var update = await UpdateChecker.CheckForUpdatesAsync(showDialogAutomatically: false, this);
+        if (update is { } found)
+            await UpdateDialog.ShowAsync(this, found.updateInfo, found.downloadUrl);
     }
 
     #endregion
