@@ -71,9 +71,9 @@ public class DatabaseStructureTreeNode
         // colour.
         return ((IRootMetadata)Metadata).QueryType switch
         {
-            QueryType.THSqlCommands => StringTable.GetString99(),
-            QueryType.MsSqlCommands => StringTable.GetString100(),
-            QueryType.NpSqlCommands => StringTable.GetString101(),
+            QueryType.Insert => StringTable.GetString99(),
+            QueryType.Alter => StringTable.GetString100(),
+            QueryType.Drop => StringTable.GetString101(),
             _ => null
         };
     }

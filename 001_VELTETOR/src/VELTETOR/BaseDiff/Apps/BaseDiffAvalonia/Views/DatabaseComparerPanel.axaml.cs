@@ -19,12 +19,14 @@ using AvaloniaEdit.TextMate;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Interop;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Lang;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.ViewModels;
+using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.ViewModels.Compare;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Views.Controls;
 using VELTETOR.BaseDiff.MetadataExplorer.Model.Types;
 using VELTETOR.BaseDiff.ScriptGenerator;
 using VELTETOR.BaseDiff.ScriptGenerator.Model;
 using VELTETOR.BaseDiff.ScriptGenerator.Model.ScriptItems;
 using TextMateSharp.Grammars;
+using Path = Avalonia.Controls.Shapes.Path;
 
 namespace VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Views;
 
@@ -132,7 +134,9 @@ public partial class DatabaseComparerPanel : UserControl
             Width = 16,
             Height = 16,
         };
-        icon.Bind(Path.DataProperty, new Binding { Source = iconKey, Converter = iconConverter });
+        // Without a converter the key itself is no geometry, so the icon is left empty.
+        if (iconConverter != null)
+            icon.Bind(Path.DataProperty, new Binding { Source = iconKey, Converter = iconConverter });
         // A dynamic resource observable keeps the icon fill in step with theme changes.
         icon.Bind(Shape.FillProperty, icon.GetResourceObservable("MenuIconBrush"));
 
@@ -900,10 +904,10 @@ public partial class DatabaseComparerPanel : UserControl
         // Matched by control Name. Any other name maps to None.
         return listBox.Name switch
         {
-            "existsInBothListBox" => ObjectScriptListKind.ExistsInBoth,
-            "existsInSourceListBox" => ObjectScriptListKind.ExistsInSource,
-            "existsInDestinationListBox" => ObjectScriptListKind.ExistsInDestination,
-            "sameInBothListBox" => ObjectScriptListKind.SameInBoth,
+            "ExistsInBothList" => ObjectScriptListKind.ExistsInBoth,
+            "ExistsInSourceList" => ObjectScriptListKind.ExistsInSource,
+            "ExistsInDestinationList" => ObjectScriptListKind.ExistsInDestination,
+            "SameInBothList" => ObjectScriptListKind.SameInBoth,
             _ => ObjectScriptListKind.None
         };
     }

@@ -65,7 +65,7 @@ public partial class DatabaseSelectionPanel : UserControl
     private async void BrowseServer_Click(object? sender, RoutedEventArgs e)
     {
         // Only SQLite servers are files, so other database types never open the picker.
-        if (Vm == null || Vm.DatabaseType != DatabaseType.SQLite)
+        if (Vm == null || Vm.DatabaseType != DatabaseType.Sqlite)
             return;
 
         var topLevel = TopLevel.GetTopLevel(this);
@@ -98,7 +98,7 @@ public partial class DatabaseSelectionPanel : UserControl
         }
     }
 
-    private void DatabaseNamesCombo_GotFocus(object? sender, EventArgs e)
+    private void DatabaseNamesCombo_GotFocus(object? sender, Avalonia.Input.FocusChangedEventArgs e)
     {
         Vm?.OnDatabaseNamesFocus();
     }

@@ -21,7 +21,7 @@ public partial class MigrateScriptEditorWindow : Window
         // Populate script types from enum.
         TypeComboBox.ItemsSource = Enum.GetValues<VELTETOR.BaseDiff.MetadataExplorer.Model.Types.UpdateScriptType>().Cast<VELTETOR.BaseDiff.MetadataExplorer.Model.Types.UpdateScriptType>().ToArray();
         // Default type for a new element. SetInitial keeps it when passed a null type.
-        TypeComboBox.SelectedItem = VELTETOR.BaseDiff.MetadataExplorer.Model.Types.UpdateScriptType.ScriptOther;
+        TypeComboBox.SelectedItem = VELTETOR.BaseDiff.MetadataExplorer.Model.Types.UpdateScriptType.MigrateData;
 
         OkButton.Click += OnOkClick;
         // Closing without OK leaves Result null, which callers read as cancel.
@@ -53,12 +53,12 @@ public partial class MigrateScriptEditorWindow : Window
 
     private void OnScriptSchemaTypePointerPressed(object? sender, PointerPressedEventArgs e)
     {
-        TypeComboBox.SelectedItem = VELTETOR.BaseDiff.MetadataExplorer.Model.Types.UpdateScriptType.ScriptSchema;
+        TypeComboBox.SelectedItem = VELTETOR.BaseDiff.MetadataExplorer.Model.Types.UpdateScriptType.CreateTable;
     }
 
     private void OnScriptOtherTypePointerPressed(object? sender, PointerPressedEventArgs e)
     {
-        TypeComboBox.SelectedItem = VELTETOR.BaseDiff.MetadataExplorer.Model.Types.UpdateScriptType.ScriptOther;
+        TypeComboBox.SelectedItem = VELTETOR.BaseDiff.MetadataExplorer.Model.Types.UpdateScriptType.MigrateData;
     }
 
     private void OnOpened(object? sender, EventArgs e)
@@ -73,8 +73,8 @@ public partial class MigrateScriptEditorWindow : Window
     private void OnOkClick(object? sender, RoutedEventArgs e)
     {
         // The title is trimmed, so a null or whitespace title becomes empty. With no selection,
-        // the type falls back to ScriptOther.
-        Result = (TitleTextBox.Text?.Trim() ?? string.Empty, (VELTETOR.BaseDiff.MetadataExplorer.Model.Types.UpdateScriptType)(TypeComboBox.SelectedItem ?? VELTETOR.BaseDiff.MetadataExplorer.Model.Types.UpdateScriptType.ScriptOther));
+        // the type falls back to MigrateData.
+        Result = (TitleTextBox.Text?.Trim() ?? string.Empty, (VELTETOR.BaseDiff.MetadataExplorer.Model.Types.UpdateScriptType)(TypeComboBox.SelectedItem ?? VELTETOR.BaseDiff.MetadataExplorer.Model.Types.UpdateScriptType.MigrateData));
         Close();
     }
 }

@@ -50,8 +50,8 @@ public partial class MigrateScriptQueryEditorWindow : Window
         // SetData assigns later. The callbacks let it write text back and show progress.
         _aiTranslationController = new VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Infrastructure.UpdateScriptEditorAiTranslationController(
             this,
-            AiTranslateButton,
-            AiReviewButton,
+            ToPostgresButton,
+            ToMssqlButton,
             () => _compareProject,
             () => _migrationScriptItem,
             () => CustomEditor.Document.Text,
@@ -283,7 +283,7 @@ public partial class MigrateScriptQueryEditorWindow : Window
         try
         {
             var options = new RegistryOptions(ThemeName.DarkPlus);
-            var language = options.GetLanguageByExtension(Resources.SqlFileExtension);
+            var language = options.GetLanguageByExtension(Lang.Resources.SqlFileExtension);
             string scopeName = options.GetScopeByLanguageId(language.Id);
 
             // Apply to both editors.

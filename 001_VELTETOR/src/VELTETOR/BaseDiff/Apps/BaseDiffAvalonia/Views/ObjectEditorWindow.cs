@@ -12,7 +12,7 @@ public class ObjectEditorWindow : Window
         InitializeComponent();
     }
     public ObjectEditorWindow(MetadataOptions options) : this() {
-        Title = Resources.Dialog_Options;
+        Title = Lang.Resources.Dialog_Options;
         DataContext = options;
         WindowHelper.Setup(this, null);
     }

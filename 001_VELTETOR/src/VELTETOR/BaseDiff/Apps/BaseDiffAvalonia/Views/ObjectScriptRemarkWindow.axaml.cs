@@ -23,10 +23,10 @@ public class ObjectScriptRemarkWindow : Window
 	internal Button ClearButton;
 
 	[GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "12.0.4.0")]
-	internal Button SaveButton;
+	internal Button CloseButton;
 
 	[GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "12.0.4.0")]
-	internal Button CloseButton;
+	internal Button CancelButton;
 
 	public ObjectScriptRemarkWindow()
 	{
@@ -37,8 +37,8 @@ public class ObjectScriptRemarkWindow : Window
 		// Set focus to textbox when window is opened
 		Opened += OnWindowOpened;
 
-		SaveButton.Click += OnCloseButtonClick;
-		CloseButton.Click += OnCancelButtonClick;
+		CloseButton.Click += OnCloseButtonClick;
+		CancelButton.Click += OnCancelButtonClick;
 		ClearButton.Click += OnClearButtonClick;
 		RemarkBox.TextChanged += OnRemarkTextChanged;
 	}
@@ -70,8 +70,8 @@ public class ObjectScriptRemarkWindow : Window
 		ObjectNameBlock = nameScope?.Find<TextBlock>("lblObjectName");
 		RemarkBox = nameScope?.Find<TextBox>("txtRemark");
 		ClearButton = nameScope?.Find<Button>("btnClear");
-		SaveButton = nameScope?.Find<Button>("btnClose");
-		CloseButton = nameScope?.Find<Button>("btnCancel");
+		CloseButton = nameScope?.Find<Button>("btnClose");
+		CancelButton = nameScope?.Find<Button>("btnCancel");
 	}
 
 	private void OnWindowOpened(object? sender, EventArgs e)
