@@ -840,6 +840,12 @@ namespace VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Lang {
             }
         }
         
+        public static string Conn_ServerNameMissing {
+            get {
+                return ResourceManager.GetString("Conn_ServerNameMissing", resourceCulture);
+            }
+        }
+        
         public static string Conn_InputMode_Connection {
             get {
                 return ResourceManager.GetString("Conn_InputMode_Connection", resourceCulture);
