@@ -12,10 +12,10 @@ using Avalonia.Styling;
 using Microsoft.Extensions.Logging;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Infrastructure.Logging;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Infrastructure.Settings;
+using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.ViewModels.Compare;
 using VELTETOR.BaseDiff.MetadataExplorer.Model;
 using VELTETOR.BaseDiff.MetadataExplorer.Model.MetadataObjects;
 using VELTETOR.BaseDiff.ScriptGenerator;
-using VELTETOR.BaseDiff.ScriptGenerator.Model.Types;
 using VELTETOR.BaseDiff.ScriptGenerator.Utils;
 using StringTable = App.Text.StringTable;
 
@@ -37,6 +37,7 @@ public partial class MainWindow : Window
         StatusBarMenuItem.IsChecked = StatusMatchBar.IsVisible = ViewLayoutSettings.LoadStatusBarVisible();
         ShowThemeChecks(Application.Current?.RequestedThemeVariant ?? ThemeVariant.Default);
         ShowProject();
+        ShowComparison();
     }
 
     /// <summary>
@@ -66,6 +67,7 @@ public partial class MainWindow : Window
             await Task.Run(() => project.Reload(offlineMode: true));
             CompareProject = project;
             ShowProject();
+            ShowComparison();
         }
         catch (Exception ex)
         {
@@ -73,11 +75,48 @@ public partial class MainWindow : Window
         }
     }
 
+    /// <summary>
+    /// Asks for the connections of a new comparison, or edits those of the given project; after
+    /// Compare both sides are read and compared, and the comparison is shown.
+    /// </summary>
+    public async Task EditConnectionsAsync(ICompareProject? seedProject)
+    {
+        var dialog = new DatabaseConnectionsWindow(seedProject);
+        await dialog.ShowDialog(this);
+        // The project is set only by Compare; a cancelled dialog leaves it null.
+        if (dialog.ViewModel.CompareProject is not { } project)
+            return;
+
+        try
+        {
+            await Task.Run(() => project.Reload());
+            CompareProject = project;
+        }
+        catch (Exception ex)
+        {
+            logger.LogError(ex, Lang.Resources.Dialog_Compare);
+        }
+
+        ShowProject();
+        ShowComparison();
+    }
+
+    private async void New_Click(object? sender, RoutedEventArgs e)
+    {
+        await EditConnectionsAsync(null);
+    }
+
+    private async void EditConnection_Click(object? sender, RoutedEventArgs e)
+    {
+        if (CompareProject != null)
+            await EditConnectionsAsync(CompareProject);
+    }
+
     private void ShowProject()
     {
         var project = CompareProject;
         var hasProject = project != null;
-        foreach (var control in new Control[] { SaveMenuItem, SaveAsMenuItem, ExportSourceMenuItem, ExportDestinationMenuItem, OptionsMenuItem, RefreshMenuItem, SaveButton, SaveAsButton, OptionsButton, RefreshButton })
+        foreach (var control in new Control[] { SaveMenuItem, SaveAsMenuItem, ExportSourceMenuItem, ExportDestinationMenuItem, OptionsMenuItem, GenerateMenuItem, RefreshMenuItem, UpdateCacheMenuItem, SaveButton, SaveAsButton, EditConnectionButton, OptionsButton, GenerateButton, RefreshButton, CacheButton })
         {
             control.IsEnabled = hasProject;
         }
@@ -92,20 +131,14 @@ public partial class MainWindow : Window
         var now = DateTime.Now;
         StatusDateText.Text = $"{Lang.Resources.Status_Date} {(hasProject ? now.ToShortDateString() : null)}";
         StatusTimeText.Text = $"{Lang.Resources.Status_Time} {(hasProject ? now.ToShortTimeString() : null)}";
+    }
 
-        if (!hasProject)
-        {
-            ComparisonSummaryText.Text = Lang.Resources.Placeholder_OpenComparison;
-            return;
-        }
-
-        var objectScripts = project!.ObjectScripts?.ToList() ?? [];
-        int Count(ObjectScriptStatus status) => objectScripts.Count(o => o.ObjectScriptStatus == status);
-        ComparisonSummaryText.Text = string.Join(Environment.NewLine,
-            string.Format(Lang.Resources.ExistsInBothFormat, Count(ObjectScriptStatus.ExistsInBothAndDifferent)),
-            string.Format(Lang.Resources.ExistsInSourceFormat, Count(ObjectScriptStatus.ExistsOnlyInSource)),
-            string.Format(Lang.Resources.ExistsInDestinationFormat, Count(ObjectScriptStatus.ExistsOnlyInDestination)),
-            string.Format(Lang.Resources.SameInBothFormat, Count(ObjectScriptStatus.ExistsInBothAndEqual)));
+    /// <summary>
+    /// Shows the open project's comparison in the compare view, or an empty compare view.
+    /// </summary>
+    private void ShowComparison()
+    {
+        ComparerPanel.DataContext = CompareProject == null ? null : new DatabaseComparerViewModel(CompareProject);
     }
 
     private async void Open_Click(object? sender, RoutedEventArgs e)
@@ -270,6 +303,25 @@ public partial class MainWindow : Window
         }
 
         ShowProject();
+        ShowComparison();
+    }
+
+    /// <summary>
+    /// Shows the update script of the checked objects in the script viewer.
+    /// </summary>
+    private async void Generate_Click(object? sender, RoutedEventArgs e)
+    {
+        if (ComparerPanel.DataContext is DatabaseComparerViewModel viewModel)
+            await viewModel.GenerateUpdateScriptCommand.ExecuteAsync(null);
+    }
+
+    /// <summary>
+    /// Edits every update script item in the project's cache.
+    /// </summary>
+    private async void UpdateCache_Click(object? sender, RoutedEventArgs e)
+    {
+        if (ComparerPanel.DataContext is DatabaseComparerViewModel viewModel)
+            await viewModel.OpenUpdateScriptsEditorCommand.ExecuteAsync(null);
     }
 
     #endregion
@@ -321,6 +373,7 @@ public partial class MainWindow : Window
             WindowStartupLocation = WindowStartupLocation.Manual,
         };
         next.ShowProject();
+        next.ShowComparison();
         if (Application.Current?.ApplicationLifetime is IClassicDesktopStyleApplicationLifetime desktop)
             desktop.MainWindow = next;
         next.Show();
