@@ -6,6 +6,7 @@ using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
 using Avalonia.Styling;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Infrastructure.Settings;
+using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.ViewModels.Compare;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Views;
 using VELTETOR.BaseDiff.MetadataExplorer.Model;
 using VELTETOR.BaseDiff.MetadataExplorer.Model.MetadataObjects;
@@ -30,7 +31,7 @@ public class DesktopTests
 
         var mainWindow = Assert.IsType<MainWindow>(lifetime.MainWindow);
         Assert.Null(mainWindow.CompareProject);
-        Assert.Equal(Lang.Resources.Placeholder_OpenComparison, mainWindow.ComparisonSummaryText.Text);
+        Assert.Null(mainWindow.ComparerPanel.DataContext);
         // Logging was started first, beside the settings file in the redirected folder.
         var settingsFile = AppSettingsStorage.GetSettingsFilePath();
         Assert.StartsWith(TestAppBuilder.DataDirectory, settingsFile);
@@ -48,8 +49,9 @@ public class DesktopTests
         await window.OpenProjectAsync(projectFile);
 
         Assert.Equal(projectFile, window.CompareProject!.CompareProjectFilePath);
-        Assert.Contains(string.Format(Lang.Resources.ExistsInBothFormat, 1), window.ComparisonSummaryText.Text);
-        Assert.Contains(string.Format(Lang.Resources.ExistsInSourceFormat, 1), window.ComparisonSummaryText.Text);
+        var comparer = Assert.IsType<DatabaseComparerViewModel>(window.ComparerPanel.DataContext);
+        Assert.Equal(string.Format(Lang.Resources.ExistsInBothFormat, 1), comparer.ExistsInBothHeader);
+        Assert.Equal(string.Format(Lang.Resources.ExistsInSourceFormat, 1), comparer.ExistsInSourceHeader);
         Assert.Contains("shop_prod", window.StatusDestinationDatabaseText.Text);
 
         var savedFile = Path.Combine(folder, "saved.bdfJson");
