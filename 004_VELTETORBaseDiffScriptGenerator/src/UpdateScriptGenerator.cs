@@ -40,6 +40,11 @@ namespace VELTETOR.BaseDiff.ScriptGenerator
 
         #region Properties
 
+        /// <summary>
+        /// The project whose cache this generator fills.
+        /// </summary>
+        public ICompareProject CompareProject => _project;
+
         private IMetadataOptions MetadataOptions => _project.MetadataOptions;
 
         #endregion
@@ -319,7 +324,7 @@ namespace VELTETOR.BaseDiff.ScriptGenerator
                     string title = string.Concat(item.Title.Select(c => Path.GetInvalidFileNameChars().Contains(c) ? '_' : c));
                     string fileName = $"{++number:0000}_{updateScriptType}_{title}.sql";
 
-                    await File.WriteAllTextAsync(Path.Combine(folder, fileName), GetItemScript(updateScriptType, item), CompareProject.ENCODING).ConfigureAwait(false);
+                    await File.WriteAllTextAsync(Path.Combine(folder, fileName), GetItemScript(updateScriptType, item), ScriptGenerator.CompareProject.ENCODING).ConfigureAwait(false);
                 }
             }
         }

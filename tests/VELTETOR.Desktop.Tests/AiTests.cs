@@ -107,8 +107,8 @@ public class AiTests : IClassFixture<AiServerFixture>
     }
 
     /// <summary>
-    /// The controller on a plain window with two buttons, as the migration and update-script
-    /// editors host it.
+    /// The migration editor's translate button sends the item's script to the AI and writes the
+    /// answer into its custom script.
     /// </summary>
     [AvaloniaFact]
     public async Task Translation_WritesTheTranslatedScriptIntoTheEditor()
@@ -117,23 +117,16 @@ public class AiTests : IClassFixture<AiServerFixture>
         var connection = new DatabaseConnection { DatabaseType = DatabaseType.PostgreSQL, ServerName = "127.0.0.1", Port = 5432, DatabaseName = "shop" };
         var project = CompareProject.Create(connection, connection, new MetadataOptions());
         var item = new MigrationScriptItem { UpdateScriptGenerated = "ALTER TABLE shop.orders ADD note text;" };
-        string? editorText = null;
-        var busyStates = new List<bool>();
-        var toPostgres = new Button();
-        var toMssql = new Button();
-        var host = new Window { Content = new StackPanel { Children = { toPostgres, toMssql } } };
-        host.Show();
-        var controller = new UpdateScriptEditorAiTranslationController(host, toPostgres, toMssql,
-            () => project, () => item, () => editorText ?? string.Empty, () => { }, text => editorText = text, () => { },
-            (busy, _) => busyStates.Add(busy));
+        var editor = new MigrateScriptQueryEditorWindow();
+        editor.SetData(item, project);
+        editor.Show();
 
-        controller.RefreshButtonsState();
-        Assert.True(toPostgres.IsVisible && toPostgres.IsEnabled);
-
+        var toMssql = editor.FindControl<Button>("ToMssqlButton")!;
+        Assert.True(toMssql.IsVisible && toMssql.IsEnabled);
         Click(toMssql);
-        await Until(() => editorText != null);
+        await Until(() => !string.IsNullOrEmpty(item.UpdateScriptCustom));
 
-        Assert.Equal("ALTER TABLE shop.orders ADD note text;", editorText);
-        Assert.Equal([true, false], busyStates);
+        Assert.Equal("ALTER TABLE shop.orders ADD note text;", item.UpdateScriptCustom);
+        Assert.False(editor.FindControl<Border>("BusyBorder")!.IsVisible);
     }
 }

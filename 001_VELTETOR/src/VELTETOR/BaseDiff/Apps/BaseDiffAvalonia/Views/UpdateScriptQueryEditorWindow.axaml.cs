@@ -22,6 +22,8 @@ public partial class UpdateScriptQueryEditorWindow : Window
     private readonly List<UpdateScriptType> _updateScriptTypes = new();
     private readonly Dictionary<UpdateScriptType, List<IUpdateScriptItem>> _items = new();
     private IUpdateScriptItem? _item;
+    private ICompareProject? _compareProject;
+    private readonly Infrastructure.UpdateScriptEditorAiTranslationController _aiTranslationController;
     /// <summary>
     /// While true, a text change in the custom editor comes from showing an item, not from the user.
     /// </summary>
@@ -38,6 +40,19 @@ public partial class UpdateScriptQueryEditorWindow : Window
         CopyGeneratedButton.Click += OnCopyGeneratedClick;
         ClearCustomButton.Click += OnClearCustomClick;
         Opened += OnOpened;
+
+        // The AI translation writes the selected item's custom script, as in the migration editor.
+        _aiTranslationController = new Infrastructure.UpdateScriptEditorAiTranslationController(
+            this,
+            ToPostgresButton,
+            ToMssqlButton,
+            () => _compareProject,
+            () => _item,
+            () => CustomEditor.Document.Text,
+            () => { if (_item != null) _item.UpdateScriptCustom = CustomEditor.Document.Text ?? string.Empty; },
+            text => CustomEditor.Document.Text = text,
+            RefreshButtonsState,
+            (busy, label) => { BusyBorder.IsVisible = busy; if (!string.IsNullOrWhiteSpace(label)) StatusTextBlock.Text = label; });
     }
 
     /// <summary>
@@ -47,6 +62,7 @@ public partial class UpdateScriptQueryEditorWindow : Window
     public void SetData(UpdateScriptGenerator updateScriptGenerator, ObjectScript? objectScript)
     {
         ArgumentNullException.ThrowIfNull(updateScriptGenerator);
+        _compareProject = updateScriptGenerator.CompareProject;
 
         Title = objectScript == null
             ? Lang.Resources.UpdateScriptsEditor_Title
@@ -123,6 +139,7 @@ public partial class UpdateScriptQueryEditorWindow : Window
     {
         CopyGeneratedButton.IsEnabled = _item != null && !string.IsNullOrEmpty(GeneratedEditor.Document.Text);
         ClearCustomButton.IsEnabled = !string.IsNullOrEmpty(CustomEditor.Document.Text);
+        _aiTranslationController?.RefreshButtonsState();
     }
 
     /// <summary>
