@@ -130,7 +130,8 @@ namespace VELTETOR.BaseDiff.ScriptGenerator
 
             foreach (var sourceObject in source.OfType<T>())
             {
-                var destinationObject = destinationObjects.FirstOrDefault(d => GetMatchKey(d, d.TableName) == GetMatchKey(sourceObject, sourceObject.TableName));
+                string sourceKey = GetMatchKey(sourceObject, sourceObject.TableName);
+                var destinationObject = destinationObjects.FirstOrDefault(d => GetMatchKey(d, d.TableName) == sourceKey);
                 ObjectScriptStatus status;
 
                 if (destinationObject == null)
@@ -202,7 +203,8 @@ namespace VELTETOR.BaseDiff.ScriptGenerator
 
             foreach (var sourcePart in sourceParts ?? [])
             {
-                var destinationPart = remaining.FirstOrDefault(d => GetMatchKey(d, getName(d)) == GetMatchKey(sourcePart, getName(sourcePart)));
+                string sourceKey = GetMatchKey(sourcePart, getName(sourcePart));
+                var destinationPart = remaining.FirstOrDefault(d => GetMatchKey(d, getName(d)) == sourceKey);
 
                 if (destinationPart == null)
                 {

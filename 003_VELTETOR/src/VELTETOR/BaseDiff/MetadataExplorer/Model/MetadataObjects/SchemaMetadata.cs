@@ -69,7 +69,8 @@ namespace VELTETOR.BaseDiff.MetadataExplorer.Model.MetadataObjects
         {
             base.SetExplorer(explorer);
 
-            foreach (var metadataObject in GetMetadataObjects().OfType<BaseRootMetadata>())
+            // A table passes the explorer on to its columns, indexes, constraints and triggers.
+            foreach (var metadataObject in Tables.Concat<BaseRootMetadata>(Functions).Concat(StoredProcedures).Concat(Views))
             {
                 metadataObject.SetExplorer(explorer);
             }
