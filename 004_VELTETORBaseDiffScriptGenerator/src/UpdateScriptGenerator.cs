@@ -277,8 +277,8 @@ namespace VELTETOR.BaseDiff.ScriptGenerator
         /// Joins the active parts into one script: the begin part, then the groups in the numeric
         /// order of UpdateScriptType (the dependency order), each part with its comment and the
         /// part after each query, the group separator between groups, then the end part. When
-        /// given, only parts of the checked objects and schemas are taken; migration scripts are
-        /// filtered by schema only.
+        /// given, only parts of the checked objects and schemas are taken (an empty schema list
+        /// takes none); migration scripts are filtered by schema only.
         /// </summary>
         public string Generate(string[]? checkedObjectNames = null, string[]? schemaNames = null)
         {
@@ -307,7 +307,8 @@ namespace VELTETOR.BaseDiff.ScriptGenerator
         }
 
         /// <summary>
-        /// Writes each active part into a file of its own, numbered in the order of the script.
+        /// Writes each active part into a file of its own, numbered in the order of the script;
+        /// each file is one runnable script with the begin and end parts.
         /// </summary>
         public async Task GenerateToSeparatelyFilesAsync(string folder, string[]? checkedObjectNames = null, string[]? schemaNames = null)
         {
@@ -326,7 +327,7 @@ namespace VELTETOR.BaseDiff.ScriptGenerator
                     string title = string.Concat(item.Title.Select(c => Path.GetInvalidFileNameChars().Contains(c) ? '_' : c));
                     string fileName = $"{++number:0000}_{updateScriptType}_{title}.sql";
 
-                    await File.WriteAllTextAsync(Path.Combine(folder, fileName), GetItemScript(updateScriptType, item), ScriptGenerator.CompareProject.ENCODING).ConfigureAwait(false);
+                    await File.WriteAllTextAsync(Path.Combine(folder, fileName), _destinationExplorer.GetBeginPartOfUpdateScript() + GetItemScript(updateScriptType, item) + _destinationExplorer.GetEndPartOfUpdateScript(), ScriptGenerator.CompareProject.ENCODING).ConfigureAwait(false);
                 }
             }
         }
@@ -337,7 +338,7 @@ namespace VELTETOR.BaseDiff.ScriptGenerator
             {
                 var items = _project.Cache.GetItems(updateScriptType)
                     .Where(item => item.IsActive)
-                    .Where(item => schemaNames == null || schemaNames.Length == 0 || schemaNames.Contains(item.SchemaName))
+                    .Where(item => schemaNames == null || schemaNames.Contains(item.SchemaName))
                     .Where(item => item is MigrationScriptItem || checkedObjectNames == null || checkedObjectNames.Length == 0 || checkedObjectNames.Contains(item.ObjectFullname))
                     .ToList();
 

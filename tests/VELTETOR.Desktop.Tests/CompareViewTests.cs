@@ -3,6 +3,7 @@ using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
 using Avalonia.Threading;
 using Microsoft.Data.Sqlite;
+using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Infrastructure.Settings;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Models;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.ViewModels;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.ViewModels.Compare;
@@ -11,6 +12,7 @@ using VELTETOR.BaseDiff.MetadataExplorer.Model;
 using VELTETOR.BaseDiff.MetadataExplorer.Model.Types;
 using VELTETOR.BaseDiff.ScriptGenerator;
 using VELTETOR.BaseDiff.ScriptGenerator.Model.Types;
+using VELTETOR.Tests.Shared;
 
 namespace VELTETOR.Desktop.Tests;
 
@@ -87,6 +89,28 @@ public class CompareViewTests
     }
 
     [AvaloniaFact]
+    public async Task DatabaseNames_ThatCannotBeRead_AreReportedOnceWhenTheFocusComesBack()
+    {
+        // Without a database name PostgreSQL is asked for the database named after the login,
+        // which does not exist.
+        var server = PgTestDatabase.ServerConnectionString;
+        var panel = new DatabaseSelectionViewModel { DatabaseType = DatabaseType.PostgreSQL, ServerName = server.Host, Port = (uint)server.Port, Login = server.Username, Password = server.Password };
+        var logFolder = Path.Combine(Path.GetDirectoryName(AppSettingsStorage.GetSettingsFilePath())!, "Log");
+        string[] LogLines() => Directory.GetFiles(logFolder).SelectMany(File.ReadAllLines).Where(line => line.Contains("DatabaseSelectionViewModel.LoadDatabaseNamesAsync")).ToArray();
+        int before = LogLines().Length;
+
+        panel.OnDatabaseNamesFocus();
+        panel.OnDatabaseNamesFocus();
+        for (var i = 0; i < 500 && LogLines().Length < before + 2; i++)
+        {
+            await Task.Delay(10);
+        }
+
+        Assert.Single(LogLines().Skip(before), line => line.Contains("[Error]"));
+        Assert.Empty(panel.DatabaseNames);
+    }
+
+    [AvaloniaFact]
     public async Task SelectedObject_ShowsItsScripts_AndIsDeactivatedRemarkedAndEdited()
     {
         var projectFile = Path.Combine(_folder, "compare.bdfJson");
@@ -151,10 +175,11 @@ public class CompareViewTests
         var project = CompareFiles();
         var comparer = new DatabaseComparerViewModel(project);
         var typeDialog = new MigrateScriptEditorWindow();
+        var name = "fill_born";
         comparer.OpenMigrationScriptEditorAsync = (title, type) =>
         {
             typeDialog.SetInitial(title, type);
-            typeDialog.TitleTextBox.Text = "fill_born";
+            typeDialog.TitleTextBox.Text = name;
             Click(typeDialog.OkButton);
             return Task.FromResult<(string, UpdateScriptType)?>(typeDialog.Result);
         };
@@ -172,6 +197,11 @@ public class CompareViewTests
         Assert.InRange(script.IndexOf("UPDATE author", StringComparison.Ordinal), script.IndexOf("ADD COLUMN", StringComparison.Ordinal), script.IndexOf("DROP TABLE", StringComparison.Ordinal));
 
         comparer.SelectedMigrationScript = item;
+        name = "set_born";
+        await comparer.EditMigrationScriptCommand.ExecuteAsync(null);
+        Assert.Equal("main.set_born", item.Title);
+        Assert.Contains("\"main\".\"set_born\"", project.UpdateScriptGenerator.Generate());
+
         await comparer.RemoveMigrationScriptCommand.ExecuteAsync(null);
         Assert.Empty(comparer.MigrationScripts);
         Assert.DoesNotContain("UPDATE author", project.UpdateScriptGenerator.Generate());

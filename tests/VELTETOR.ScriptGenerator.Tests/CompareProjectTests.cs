@@ -9,13 +9,14 @@ namespace VELTETOR.ScriptGenerator.Tests
 {
     /// <summary>
     /// Comparisons through CompareProject as the programs use it, on two PostgreSQL databases:
-    /// the source has a table, column, index, constraint, trigger, function and view more or
-    /// changed than the destination, which has one table more.
+    /// the source has a table (with a serial column), column, index, constraint, trigger, function
+    /// and view more or changed than the destination, which has a table, a procedure and an index
+    /// more.
     /// </summary>
     public sealed class CompareProjectTests : IDisposable
     {
         public const string SourceChanges = """
-            CREATE TABLE sales.invoice (id integer NOT NULL, customer_id integer, total numeric(10,2), CONSTRAINT invoice_pk PRIMARY KEY (id), CONSTRAINT invoice_customer_fk FOREIGN KEY (customer_id) REFERENCES sales.customer (id));
+            CREATE TABLE sales.invoice (id serial NOT NULL, customer_id integer, total numeric(10,2), CONSTRAINT invoice_pk PRIMARY KEY (id), CONSTRAINT invoice_customer_fk FOREIGN KEY (customer_id) REFERENCES sales.customer (id));
             ALTER TABLE sales.customer ADD COLUMN phone character varying(30);
             CREATE INDEX customer_name_ix ON sales.customer (name);
             ALTER TABLE sales.customer ADD CONSTRAINT customer_name_ck CHECK (length(name) > 0);
@@ -25,7 +26,11 @@ namespace VELTETOR.ScriptGenerator.Tests
             CREATE VIEW stock.item_titles AS SELECT title FROM stock.item;
             """;
 
-        public const string DestinationChanges = "CREATE TABLE stock.obsolete (id integer NOT NULL);";
+        public const string DestinationChanges = """
+            CREATE TABLE stock.obsolete (id integer NOT NULL);
+            CREATE PROCEDURE stock.obsolete_raise(IN p_id bigint, p_note character varying) LANGUAGE sql AS $f$ SELECT 1 $f$;
+            CREATE INDEX customer_email_ix ON sales.customer (email);
+            """;
 
         private readonly PgTestDatabase _source = new(PgTestDatabase.SampleSchema + SourceChanges);
         private readonly PgTestDatabase _destination = new(PgTestDatabase.SampleSchema + DestinationChanges);
@@ -76,7 +81,7 @@ namespace VELTETOR.ScriptGenerator.Tests
         }
 
         [Fact]
-        public async Task SeparateFiles_HoldOneActivePartEach()
+        public async Task SeparateFiles_HoldOneActivePartEach_AndRunOneByOne()
         {
             var project = CreateProject();
 
@@ -87,6 +92,9 @@ namespace VELTETOR.ScriptGenerator.Tests
             Assert.Equal(activeParts, files.Count);
             Assert.Contains(files, file => Path.GetFileName(file).Contains("_CreateTable_") && File.ReadAllText(file).Contains("CREATE TABLE"));
             Assert.Contains(files, file => Path.GetFileName(file).Contains("_DropTable_"));
+
+            files.ForEach(file => _destination.Execute(File.ReadAllText(file)));
+            Assert.All(CreateProject().ObjectScripts, objectScript => Assert.Equal(ObjectScriptStatus.ExistsInBothAndEqual, objectScript.ObjectScriptStatus));
         }
 
         [Fact]
@@ -146,6 +154,7 @@ namespace VELTETOR.ScriptGenerator.Tests
             string stockOnly = project.UpdateScriptGenerator.Generate(schemaNames: ["stock"]);
             Assert.Contains("\"stock\".\"obsolete\"", stockOnly);
             Assert.DoesNotContain("\"sales\".", stockOnly);
+            Assert.DoesNotContain("Creating table", project.UpdateScriptGenerator.Generate(schemaNames: []));
 
             string invoiceOnly = project.UpdateScriptGenerator.Generate(checkedObjectNames: ["\"sales\".\"invoice\""]);
             Assert.Contains("invoice_customer_fk", invoiceOnly);

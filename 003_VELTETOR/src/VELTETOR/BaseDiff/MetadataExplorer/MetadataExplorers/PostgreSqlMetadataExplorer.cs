@@ -1052,9 +1052,9 @@ WHERE
 
 
 		/// <summary>
-		/// returns parameter signature like: text, integer
+		/// returns parameter signature like: IN p_emp bigint, x character varying
 		///
-		/// accepts parameter definition from sql query SELECT format('%s %s', name, mode)
+		/// accepts parameter definition from pg_get_function_identity_arguments
 		/// </summary>
 		/// <param name="parameters"></param>
 		/// <returns></returns>
@@ -1065,20 +1065,11 @@ WHERE
 			if (string.IsNullOrWhiteSpace(parameters))
 				return "";
 
+			// Each comma-separated entry keeps its mode, name and type, which DROP FUNCTION and
+			// DROP PROCEDURE accept; a DEFAULT part is cut off.
 			IEnumerable<string> candidates = parameters
 				.Split(',', StringSplitOptions.RemoveEmptyEntries)
-				.Select(p =>
-				{
-					// Each comma-separated entry is split on spaces. With two or more words the
-					// second word is taken, with one word that word is kept. For example "x
-					// integer, y text" gives "integer, text", and "integer" stays "integer".
-					string[] items = p.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-					if (items.Length < 2)
-					{
-						return items[0];
-					}
-					return items[1];
-				});
+				.Select(p => p.Split(" DEFAULT ", StringSplitOptions.None)[0].Trim());
 
 			return string.Join(", ", candidates);
 		}
@@ -1355,11 +1346,10 @@ END $$;");
 
 			foreach (ColumnMetadata column in table.Columns.Where(i => i.ColumnDefault?.Contains("nextval") == true))
 			{
-				// Expects the sequence name inside double quotes, as in
-				// nextval('"Users_Id_seq"'::regclass). Splitting on '"' gives ["nextval('",
-				// "Users_Id_seq", "'::regclass)"], and index 1 is the name.
-				string[] items = column.ColumnDefault.Split('"');
-				string sequenceName = items[1];
+				// The sequence name stands between the single quotes, as in
+				// nextval('orders_id_seq'::regclass) or nextval('hr."Users_Id_seq"'::regclass);
+				// the schema prefix and the double quotes are left out.
+				string sequenceName = column.ColumnDefault.Split('\'')[1].Split('.').Last().Trim('"');
 
 				// Sequences are emitted before CREATE TABLE because the column DEFAULT
 				// nextval(...) refers to them. With the order reversed, the table creation fails
@@ -1477,11 +1467,10 @@ END $$;");
 			string? pkSequenceName = null;
 			foreach (ColumnMetadata column in table.Columns.Where(i => i.ColumnDefault?.Contains("nextval") == true))
 			{
-				string[] items = column.ColumnDefault.Split('"');
 				// pkSequenceName ends up holding the sequence of the last column with a nextval
 				// default, on any column. When it is set, the primary key columns below keep their
 				// own default instead of being turned into identity columns.
-				pkSequenceName = items[1];
+				pkSequenceName = column.ColumnDefault.Split('\'')[1].Split('.').Last().Trim('"');
 
 				sbCreateObjectWithComment.AppendLine(@$"CREATE SEQUENCE{IF_NOT_EXISTS()} {BeginQuote}{column.SchemaName}{EndQuote}.{BeginQuote}{pkSequenceName}{EndQuote};");
 			}
@@ -2469,7 +2458,7 @@ END IF;
 				return null;
 			}
 
-			string sql = $"DROP INDEX{IF_EXISTS()} {BeginQuote}{index.IndexName}{EndQuote};";
+			string sql = $"DROP INDEX{IF_EXISTS()} {(MetadataOptions.SkipSchemaName ? null : BeginQuote + index.SchemaName + EndQuote + ".")}{BeginQuote}{index.IndexName}{EndQuote};";
 
 			// Raise update script event
 
@@ -2559,7 +2548,7 @@ CREATE OR REPLACE TRIGGER {BeginQuote}{trigger.TriggerName}{EndQuote} {trigger.T
 		{
 			string functionFullname = GetTableFullname(function);
 			// Overloaded functions share a name, so the argument type list is needed to pick one.
-			// For example "a integer, b text" becomes DROP FUNCTION ...(integer, text).
+			// For example "a integer, b text" becomes DROP FUNCTION ...(a integer, b text).
 			string sql = $"DROP FUNCTION{IF_EXISTS()} {functionFullname}({BuildPgDropSignature(function.ArgumentTypes)});";
 
 			// Raise update script event

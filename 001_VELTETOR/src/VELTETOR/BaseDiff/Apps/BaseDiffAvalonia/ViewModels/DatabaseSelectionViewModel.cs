@@ -26,6 +26,9 @@ public partial class DatabaseSelectionViewModel : ViewModelBase
 {
     private static readonly ILogger logger = LoggerManager.GetLogger(typeof(DatabaseSelectionViewModel));
 
+    // The server whose database list the focus last asked for.
+    private string? _databaseNamesFocusServerName;
+
     #region Properties
 
     public string Caption { get; set; } = Resources.Conn_Caption_Default;
@@ -140,13 +143,15 @@ public partial class DatabaseSelectionViewModel : ViewModelBase
     #region Database names
 
     /// <summary>
-    /// The list is read the first time the database name box gets the focus.
+    /// The list is read the first time the database name box gets the focus. Its error is
+    /// reported once a server: the error dialog gives the focus back to the box.
     /// </summary>
     public void OnDatabaseNamesFocus()
     {
         if (DatabaseNames.Count == 0 && !string.IsNullOrWhiteSpace(ServerName))
         {
-            _ = LoadDatabaseNamesAsync(reportErrors: true);
+            _ = LoadDatabaseNamesAsync(reportErrors: ServerName != _databaseNamesFocusServerName);
+            _databaseNamesFocusServerName = ServerName;
         }
     }
 

@@ -129,7 +129,7 @@ public class ConsoleApplication
             {
                 // Only the first character is stripped, so a key is compared without its prefix.
                 var key = arg[1..];
-                if (variations.Contains(key))
+                if (variations.Contains(key, StringComparer.OrdinalIgnoreCase))
                 {
                     // A flag is only ever set to true. When it is absent, the property keeps
                     // whatever value the command gave it.
@@ -155,7 +155,7 @@ public class ConsoleApplication
             if (idx > 0)
             {
                 var key = arg[..idx];
-                if (variations.Contains(key))
+                if (variations.Contains(key, StringComparer.OrdinalIgnoreCase))
                 {
                     // The value may be empty ("k="). Conversion then decides whether that is
                     // valid.

@@ -75,8 +75,9 @@ namespace VELTETOR.BaseDiff.Tools.BaseDiffConsole.Commands
 
                 var updateScriptItems = compareProject.UpdateScriptGenerator.GetListFromCache(eItem);
                 // Dispatch relies on the enum member name: any type whose name ends in
-                // "Constraints" feeds the skip list instead of being filtered by it.
-                if (eItem.ToString().EndsWith("Constraints"))
+                // "Constraint" feeds the skip list instead of being filtered by it; later types
+                // skip parts of the same title (the index of a UNIQUE constraint).
+                if (eItem.ToString().EndsWith("Constraint"))
                 {
                     autoConstraintNames.AddRange(updateScriptItems.Select(i => i.Title));
                 }
@@ -84,7 +85,7 @@ namespace VELTETOR.BaseDiff.Tools.BaseDiffConsole.Commands
                 {
                     // Deferred query: it reads autoConstraintNames when enumerated, which happens
                     // within this same iteration.
-                    updateScriptItems = updateScriptItems.Where(i => !autoConstraintNames.Contains(i.ObjectFullname));
+                    updateScriptItems = updateScriptItems.Where(i => !autoConstraintNames.Contains(i.Title));
                 }
 
                 // Types with nothing left after filtering print no header.

@@ -79,7 +79,7 @@ public class JsonCompareCommand : ConsoleCommand
             var updateScriptItems = compareProject.UpdateScriptGenerator.GetListFromCache(eItem);
             // Grouping depends on the enum member name suffix, so renaming a type changes whether
             // it filters or is filtered.
-            if (eItem.ToString().EndsWith("Constraints"))
+            if (eItem.ToString().EndsWith("Constraint"))
             {
                 autoConstraintNames.AddRange(updateScriptItems.Select(i => i.Title));
             }
@@ -87,7 +87,7 @@ public class JsonCompareCommand : ConsoleCommand
             {
                 // Lazily evaluated; it enumerates autoConstraintNames as filled up to this point,
                 // including entries added by earlier iterations.
-                updateScriptItems = updateScriptItems.Where(i => !autoConstraintNames.Contains(i.ObjectFullname));
+                updateScriptItems = updateScriptItems.Where(i => !autoConstraintNames.Contains(i.Title));
             }
 
             // Empty types are skipped entirely, with no header and nothing counted.

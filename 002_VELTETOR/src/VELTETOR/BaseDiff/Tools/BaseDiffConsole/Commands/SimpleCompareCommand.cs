@@ -71,9 +71,9 @@ public class SimpleCompareCommand : FullCompareCommand
         updateScriptListItems.Clear();
         updateScriptListItems.AddRange(compareProject.UpdateScriptGenerator.GetListFromCache(UpdateScriptType.CreateTable));
 
-        // Titles of install-created objects are kept so the runtime lists below can skip the same
-        // objects.
-        var createdObjectList = updateScriptListItems.Select(x => x.Title).ToList();
+        // Full names of install-created objects are kept so the runtime lists below can skip the
+        // same objects.
+        var createdObjectList = updateScriptListItems.Select(x => x.ObjectFullname).ToList();
 
         foreach (var item in updateScriptListItems)
         {
@@ -86,9 +86,9 @@ public class SimpleCompareCommand : FullCompareCommand
         updateScriptListItems.Clear();
         updateScriptListItems.AddRange(compareProject.UpdateScriptGenerator.GetListFromCache(UpdateScriptType.DropTable));
 
-        // Install-deleted titles join the same list, so the skip set covers both created and
+        // Install-deleted full names join the same list, so the skip set covers both created and
         // deleted objects.
-        createdObjectList.AddRange(updateScriptListItems.Select(x => x.Title).ToList());
+        createdObjectList.AddRange(updateScriptListItems.Select(x => x.ObjectFullname).ToList());
 
         foreach (var item in updateScriptListItems)
         {
@@ -108,8 +108,7 @@ public class SimpleCompareCommand : FullCompareCommand
         updateScriptListItems.Clear();
         updateScriptListItems.AddRange(compareProject.UpdateScriptGenerator.GetListFromCache(UpdateScriptType.AlterColumn));
         // Runtime updates for objects already listed as created or deleted by install scripts are
-        // dropped, so one object is never counted twice; the filter compares ObjectFullname
-        // against the collected Title values.
+        // dropped, so one object is never counted twice.
         updateScriptListItems = updateScriptListItems.Where(x => !createdObjectList.Contains(x.ObjectFullname)).ToList();
 
         foreach (var item in updateScriptListItems)

@@ -473,17 +473,22 @@ public partial class DatabaseComparerViewModel : ViewModelBase
     }
 
     /// <summary>
-    /// Changes the selected migration script's title and type.
+    /// Changes the selected migration script's name and type; the name is shown without its
+    /// schema, and the title and full name are set again as Add sets them.
     /// </summary>
     [RelayCommand]
     private async Task EditMigrationScript()
     {
         var item = SelectedMigrationScript;
-        if (item == null || OpenMigrationScriptEditorAsync == null || await OpenMigrationScriptEditorAsync(item.Title, item.UpdateScriptType) is not { } result)
+        if (item == null || OpenMigrationScriptEditorAsync == null || await OpenMigrationScriptEditorAsync(item.Title[(item.Title.IndexOf('.') + 1)..], item.UpdateScriptType) is not { } result)
             return;
 
         if (!string.IsNullOrWhiteSpace(result.path))
-            item.Title = result.path;
+        {
+            var metadata = new MigrationMetadata(CompareProject.DestinationMetadataExplorer, result.path, item.SchemaName);
+            item.Title = metadata.ToString();
+            item.ObjectFullname = CompareProject.DestinationMetadataExplorer.GetTableFullname(metadata, true);
+        }
         item.UpdateScriptType = result.type;
         LoadMigrationScripts();
         SelectedMigrationScript = item;
