@@ -109,20 +109,7 @@ public partial class UpdateDialog : Window
 
         if (!IsSafeDownloadScheme(_downloadUrl))
         {
-            try
-            {
-                Process.Start(new ProcessStartInfo
-                {
-                    FileName = _downloadUrl,
-                    UseShellExecute = true
-                });
-            }
-            catch (Exception ex)
-            {
-                Logger.LogError(ex, "Failed to open the download link.");
-            }
-
-            Close();
+            Logger.LogWarning("Rejected a download link with an unsupported scheme.");
             return;
         }
 
@@ -176,8 +163,6 @@ public partial class UpdateDialog : Window
                         progressText.Text = Lang.Resources.UpdateDialog_DownloadNow;
                     return;
                 }
-
-                tempPath = selectedPath;
             }
             else
             {
@@ -205,6 +190,8 @@ public partial class UpdateDialog : Window
             using var response = await client.GetAsync(_downloadUrl!, HttpCompletionOption.ResponseHeadersRead)
                 .ConfigureAwait(true);
             response.EnsureSuccessStatusCode();
+            if (isPortable)
+                tempPath = selectedPath;
 
             var fileMode = isPortable ? FileMode.Create : FileMode.CreateNew;
             await using (var responseStream = await response.Content.ReadAsStreamAsync().ConfigureAwait(true))
