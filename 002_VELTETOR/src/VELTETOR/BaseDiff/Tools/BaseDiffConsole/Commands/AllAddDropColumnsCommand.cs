@@ -60,8 +60,8 @@ public class AllAddDropColumnsCommand : FullCompareCommand
         var compareProject = GetCompareProject();
 
         await TryAddingMigrationScriptAsync(compareProject, MigrationUpdateScriptPath);
-        // The builder is still empty at this point, so this call writes no file. Under the
-        // override below it can only print its message.
+        // The builder is still empty at this point, so this call writes at most an empty file,
+        // which the later call replaces. Under the override below it writes no column lines.
         await TrySaveUpdateScriptToFileAsync(compareProject, OutputUpdateScriptPath);
         await TrySaveSeparatelyUpdateScriptsToFolderAsync(compareProject, OutputSeparatelyUpdateScriptsFolderPath);
 
@@ -162,14 +162,11 @@ public class AllAddDropColumnsCommand : FullCompareCommand
             if (!Silent)
                 Application.WriteLine(StringTable.GetString227(), ConsoleColor.Yellow);
 
-            // With no column changes the file is not written at all, so any file already at that
-            // path is left as it was.
-            if (_addDropColumnsUpdateScriptBuilder.Length > 0)
-            {
-                await File.WriteAllTextAsync(outputUpdateScriptPath,
-                    _addDropColumnsUpdateScriptBuilder.ToString(),
-                    CompareProject.ENCODING);
-            }
+            // With no column changes an empty file is written, so any file already at that
+            // path does not keep an earlier run's lines.
+            await File.WriteAllTextAsync(outputUpdateScriptPath,
+                _addDropColumnsUpdateScriptBuilder.ToString(),
+                CompareProject.ENCODING);
         }
     }
 }
