@@ -73,8 +73,8 @@ public class JsonCompareDatabasesCommand : ConsoleCommand
 
         foreach (UpdateScriptType item in Enum.GetValues<UpdateScriptType>())
         {
-            // This type is skipped entirely: it is neither printed nor counted in the exit code.
-            if (item == UpdateScriptType.CharactersToNormalize) { continue; }
+            // These types are skipped entirely: they are neither printed nor counted in the exit code.
+            if (item == UpdateScriptType.CharactersToNormalize || item == UpdateScriptType.Migration) { continue; }
 
             IEnumerable<IUpdateScriptItem> list = compareProject.UpdateScriptGenerator.GetListFromCache(item);
 
