@@ -181,8 +181,8 @@ namespace App.SqlServer
                     {
                         while (reader.Read())
                         {
-                            var schemaName = reader.GetString(0);
-                            var tableName = reader.GetString(1);
+                            var schemaName = reader.GetString(1);
+                            var tableName = reader.GetString(0);
 
                             result.Add(new TableMetadata(this, schemaName, tableName));
                         }
@@ -268,8 +268,7 @@ namespace App.SqlServer
                     "        (select   OWNER, " +
                     "                 TABLE_NAME, " +
                     "                 R_OWNER, " +
-                    "                 CONSTRAINT_NAME, " +
-                    "                 TABLE_NAME " +
+                    "                 CONSTRAINT_NAME " +
                     "         from     SYS.ALL_CONSTRAINTS) sysCons " +
                     "         on sysTabCol.OWNER = sysCons.OWNER " +
                     $"{ignoreSchemas} " +
@@ -279,16 +278,16 @@ namespace App.SqlServer
                     {
                         while (reader.Read())
                         {
-                            var columnName = reader.GetString(0);
-                            var dataType = reader.IsDBNull(1) ? reader.GetString(2) : reader.GetString(1);
-                            var isNullable = reader.GetString(3) == Yes;
-                            var columnDefault = reader.IsDBNull(4) ? null : reader.GetString(4);
-                            var schemaName = reader.GetString(5);
-                            var tableName = reader.GetString(6);
+                            var columnName = reader.GetString(3);
+                            var dataType = reader.IsDBNull(4) ? null : reader.GetString(4);
+                            var isNullable = reader.GetString(5) == Yes;
+                            var columnDefault = reader.IsDBNull(6) ? null : reader.GetString(6);
+                            var schemaName = reader.GetString(0);
+                            var tableName = reader.GetString(1);
                             var collation = reader.IsDBNull(7) ? null : reader.GetString(7);
                             var ordinalPosition = reader.GetInt32(8);
-                            var isPrimaryKey = reader.GetInt32(9) == 1;
-                            var isForeignKey = reader.GetInt32(10) == 1;
+                            var isPrimaryKey = !reader.IsDBNull(9) && reader.GetString(9) == "1";
+                            var isForeignKey = !reader.IsDBNull(10) && reader.GetString(10) == "1";
 
                             result.Add(new ColumnMetadata(this, schemaName, tableName, columnName, dataType, isNullable, columnDefault, collation, ordinalPosition, isPrimaryKey, isForeignKey));
                         }
@@ -321,7 +320,7 @@ namespace App.SqlServer
                 // several rows that are merged below.
                 using (var cmd = new OracleCommand(
                     "select   sysInd.INDEX_NAME as INDEX_NAME, " +
-                    "         sysInd.COLUMN_NAME as COLUMN_NAME, " +
+                    "         sysIndCol.COLUMN_NAME as COLUMN_NAME, " +
                     "         (CASE WHEN sysInd.UNIQUENESS = 'UNIQUE' THEN '1' ELSE NULL END) as IS_UNIQUE, " +
                     "         (CASE WHEN sysCons.CONSTRAINT_TYPE = 'P' THEN '1' ELSE NULL END) as IS_PK, " +
                     "         sysIndCol.TABLE_OWNER as TABLE_SCHEMA, " +
@@ -354,8 +353,8 @@ namespace App.SqlServer
                         {
                             var indexName = reader.GetString(0);
                             var columnName = reader.GetString(1);
-                            var isUnique = reader.GetString(2) == Yes;
-                            var isPrimaryKey = reader.GetString(3) == Yes;
+                            var isUnique = !reader.IsDBNull(2) && reader.GetString(2) == "1";
+                            var isPrimaryKey = !reader.IsDBNull(3) && reader.GetString(3) == "1";
                             var schemaName = reader.GetString(4);
                             var tableName = reader.GetString(5);
 
@@ -393,8 +392,8 @@ namespace App.SqlServer
                 string? ignoreSchemas = null;
                 if (MetadataOptions.IgnoreSchema_Oracle_Systems)
                 {
-                    // This text is appended right after the CONSTRAINT_TYPE test, so it becomes
-                    // part of the ON clause of the left join rather than a where clause.
+                    // This text is appended right after the CONSTRAINT_TYPE test in the where
+                    // clause.
                     ignoreSchemas = "and SYS_CONTEXT('USERENV', 'SESSION_USER') != sysConsCol.OWNER";
                 }
 
@@ -419,12 +418,13 @@ namespace App.SqlServer
                     "                (select COLUMN_NAME from SYS.ALL_CONS_COLUMNS where CONSTRAINT_NAME = (select CONSTRAINT_NAME from SYS.ALL_CONSTRAINTS where OWNER != 'SYS' and CONSTRAINT_TYPE = 'P' and CONSTRAINT_NAME = sysCons.R_CONSTRAINT_NAME)) " +
                     "             ELSE NULL " +
                     "          END) as REF_COLUMN, " +
-                    "         sysCons.DELETE_RULE as DELETE_RULE " +
+                    "         sysCons.DELETE_RULE as DELETE_RULE, " +
+                    "         sysCons.R_OWNER as REF_TABLE_SCHEMA " +
                     "from     SYS.ALL_CONS_COLUMNS sysConsCol " +
                     "         left outer join " +
                     "         SYS.ALL_CONSTRAINTS sysCons " +
                     "         on sysConsCol.CONSTRAINT_NAME = sysCons.CONSTRAINT_NAME " +
-                    $"and     sysCons.CONSTRAINT_TYPE != 'C' {ignoreSchemas} " +
+                    $"where   sysCons.CONSTRAINT_TYPE != 'C' {ignoreSchemas} " +
                     "order by CONS_NAME", connection))
                 {
                     using (var reader = cmd.ExecuteReader())
@@ -434,12 +434,12 @@ namespace App.SqlServer
                             var consName = reader.GetString(0);
                             var columnName = reader.GetString(1);
                             var consType = reader.GetString(2);
-                            var checkCondition = reader.IsDBNull(3) ? null : reader.GetString(3);
-                            var refTableSchema = reader.IsDBNull(4) ? null : reader.GetString(4);
-                            var refTable = reader.IsDBNull(5) ? null : reader.GetString(5);
-                            var refColumn = reader.IsDBNull(6) ? null : reader.GetString(6);
-                            var schemaName = reader.GetString(7);
-                            var tableName = reader.GetString(8);
+                            var checkCondition = reader.IsDBNull(5) ? null : reader.GetString(5);
+                            var refTableSchema = reader.IsDBNull(9) ? null : reader.GetString(9);
+                            var refTable = reader.IsDBNull(6) ? null : reader.GetString(6);
+                            var refColumn = reader.IsDBNull(7) ? null : reader.GetString(7);
+                            var schemaName = reader.GetString(3);
+                            var tableName = reader.GetString(4);
 
                             // Same merge rule as for indexes: one entry per constraint name,
                             // schema and table, with further rows adding their column in arrival
@@ -503,15 +503,15 @@ namespace App.SqlServer
                             var triggerName = reader.GetString(0);
                             var tableName = reader.GetString(1);
                             var schemaName = reader.GetString(2);
-                            var isDelete = reader.GetInt32(3) == 1;
-                            var isInsert = reader.GetInt32(4) == 1;
-                            var isUpdate = reader.GetInt32(5) == 1;
-                            var isTruncate = reader.GetInt32(6) == 1;
+                            var isDelete = reader.GetInt32(5) == 1;
+                            var isInsert = reader.GetInt32(3) == 1;
+                            var isUpdate = reader.GetInt32(4) == 1;
+                            var isTruncate = !reader.IsDBNull(6) && reader.GetString(6).Contains("TRUNCATE");
                             var timing = reader.GetString(7);
-                            var isCrossEdition = reader.GetInt32(8) == 1;
-                            var activationCondition = reader.IsDBNull(9) ? null : reader.GetString(9);
-                            var description = reader.IsDBNull(10) ? null : reader.GetString(10);
-                            var definition = reader.IsDBNull(11) ? null : reader.GetString(11);
+                            var isCrossEdition = !reader.IsDBNull(8) && reader.GetString(8) != "NO";
+                            var activationCondition = reader.IsDBNull(10) ? null : reader.GetString(10);
+                            var description = reader.IsDBNull(11) ? null : reader.GetString(11);
+                            var definition = reader.IsDBNull(9) ? null : reader.GetString(9);
 
                             result.Add(new TriggerMetadata(this, tableName, schemaName, triggerName, isInsert, isUpdate, isDelete, timing, isCrossEdition, activationCondition, isTruncate, description, definition));
                         }
@@ -544,7 +544,7 @@ namespace App.SqlServer
                     "select   NAME as FUNCTION_NAME, " +
                     "         OWNER as FUNCTION_SCHEMA, " +
                     "         TEXT as TEXT, " +
-                    "         SOURCE as SOURCE, " +
+                    "         NULL as SOURCE, " +
                     "         TYPE as TYPE " +
                     "from     SYS.ALL_SOURCE " +
                     $"where    TYPE = 'FUNCTION' {ignoreSchemas} " +
@@ -554,8 +554,8 @@ namespace App.SqlServer
                     {
                         while (reader.Read())
                         {
-                            var schemaName = reader.GetString(0);
-                            var functionName = reader.GetString(1);
+                            var schemaName = reader.GetString(1);
+                            var functionName = reader.GetString(0);
                             var text = reader.IsDBNull(2) ? null : reader.GetString(2);
                             var source = reader.IsDBNull(3) ? null : reader.GetString(3);
                             // Keeps the lower-cased first letter of TYPE; with the TYPE =
@@ -593,7 +593,7 @@ namespace App.SqlServer
                     "select   NAME as STORED_PROCEDURE_NAME, " +
                     "         OWNER as STORED_PROCEDURE_SCHEMA, " +
                     "         TEXT as TEXT, " +
-                    "         SOURCE as SOURCE " +
+                    "         NULL as SOURCE " +
                     "from     SYS.ALL_SOURCE " +
                     $"where    TYPE = 'PROCEDURE' {ignoreSchemas} " +
                     "order by TYPE, NAME", connection))
@@ -602,8 +602,8 @@ namespace App.SqlServer
                     {
                         while (reader.Read())
                         {
-                            var schemaName = reader.GetString(0);
-                            var storedProcedureName = reader.GetString(1);
+                            var schemaName = reader.GetString(1);
+                            var storedProcedureName = reader.GetString(0);
                             var text = reader.IsDBNull(2) ? null : reader.GetString(2);
                             var source = reader.IsDBNull(3) ? null : reader.GetString(3);
 
@@ -650,8 +650,8 @@ namespace App.SqlServer
                     {
                         while (reader.Read())
                         {
-                            var schemaName = reader.GetString(0);
-                            var viewName = reader.GetString(1);
+                            var schemaName = reader.GetString(1);
+                            var viewName = reader.GetString(0);
                             var sqlDefinition = reader.GetString(2);
 
                             result.Add(new ViewMetadata(this, schemaName, viewName, sqlDefinition));
@@ -849,8 +849,6 @@ namespace App.SqlServer
             // COMMIT.
             if (!MetadataOptions.SkipTransactionForUpdateScript)
                 sb.AppendLine($"GO COMMIT TRANSACTION");
-            else
-                sb.AppendLine($"GO ROLLBACK TRANSACTION");
 
             return sb.ToString();
         }
@@ -892,7 +890,7 @@ namespace App.SqlServer
                     $"");
 
             // ... columns
-            var createScript = "CREATE TABLE ";
+            var createScript = $"CREATE TABLE {tableName} (";
             // createScript is the prefix for the next entry: the opening text for the first, then
             // ", " for each later one. Entries are therefore comma-led and no trailing comma is
             // left.
@@ -1016,7 +1014,7 @@ namespace App.SqlServer
                     $"");
 
             // ... columns
-            var createScript = "CREATE TABLE ";
+            var createScript = $"CREATE TABLE {tableName} (";
             var columnString = new StringBuilder();
 
             foreach (var constraint in table.Constraints)
@@ -1759,11 +1757,12 @@ namespace App.SqlServer
         /// <returns></returns>
         public override string SelectQuery(FunctionMetadata function)
         {
-            // Only the codes "s" and "t" are mapped; any other value, null included, throws
-            // NotSupportedException. "s" appends an empty argument list, while "t" selects from
-            // the name as from a table.
+            // Only the codes "f", "s" and "t" are mapped; any other value, null included, throws
+            // NotSupportedException. "f" calls the function from DUAL, "s" appends an empty
+            // argument list, while "t" selects from the name as from a table.
             var result = function.FunctionType switch
             {
+                "f" => $"SELECT {GetTableFullname(function, true)}() FROM DUAL",
                 "s" => $"SELECT * FROM {GetTableFullname(function, true)}()",
                 "t" => $"SELECT * FROM {GetTableFullname(function, true)}",
                 _ => throw new NotSupportedException(function.FunctionType),
