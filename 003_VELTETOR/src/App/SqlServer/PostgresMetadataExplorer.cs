@@ -219,7 +219,7 @@ internal class PostgresMetadataExplorer : BaseMetadataExplorer, IMetadataExplore
                 cols.column_default,
                 cols.table_schema,
                 cols.table_name,
-                (CASE WHEN cols.collation_name IS NOT NULL THEN cs.collation_name ELSE NULL END) AS collation_name,
+                (CASE WHEN cols.collation_name IS NOT NULL THEN cols.collation_name ELSE NULL END) AS collation_name,
                 cols.ordinal_position,
                 COALESCE(tc.constraint_type = '{PRIMARY_KEY}', false) AS is_primary_key,
                 COALESCE(tc.constraint_type = '{FOREIGN_KEY}', false) AS is_foreign_key
@@ -359,9 +359,9 @@ internal class PostgresMetadataExplorer : BaseMetadataExplorer, IMetadataExplore
                 tc.constraint_name as constraint_name,
                 kcu.column_name as column_name,
                 tc.constraint_type as constraint_type,
-                kf.table_schema AS ref_table_schema,
-                kf.table_name AS ref_table,
-                kf.column_name AS ref_column,
+                kf.foreign_table_schema AS ref_table_schema,
+                kf.foreign_table_name AS ref_table,
+                kf.foreign_column AS ref_column,
                 cc.check_clause as check_clause,
                 tc.table_schema as table_schema,
                 tc.table_name as table_name
@@ -382,7 +382,7 @@ internal class PostgresMetadataExplorer : BaseMetadataExplorer, IMetadataExplore
                     information_schema.key_column_usage AS kcu
                     INNER JOIN information_schema.constraint_column_usage AS ccu
                     ON kcu.constraint_name = ccu.constraint_name
-                WHERE constraint_type = 'FOREIGN KEY'
+                WHERE kcu.position_in_unique_constraint IS NOT NULL
                 ) kf ON tc.constraint_name = kf.constraint_name AND tc.table_schema = kf.table_schema AND tc.table_name = kf.table_name
             WHERE tc.constraint_schema NOT IN ('{ignorePostgisSpatialSchema}', '{ignorePgCatalogSchema}', '{ignorePgToastSchema}', '{ignoreGstInformationSchema}');
             """;
@@ -396,7 +396,7 @@ internal class PostgresMetadataExplorer : BaseMetadataExplorer, IMetadataExplore
             var auxRow = new
             {
                 ConstraintName = reader.GetString(0),
-                ColumnName = reader.GetString(1),
+                ColumnName = reader.IsDBNull(1) ? null : reader.GetString(1),
                 ConstraintType = reader.GetString(2),
                 RefTableSchema = reader.IsDBNull(3) ? null : reader.GetString(3),
                 RefTableName = reader.IsDBNull(4) ? null : reader.GetString(4),
@@ -452,16 +452,17 @@ internal class PostgresMetadataExplorer : BaseMetadataExplorer, IMetadataExplore
                 event_object_schema as table_schema,
                 event_object_table as table_name,
                 action_timing = 'BEFORE' as is_before,
-                event_manipulation ILIKE '%UPDATE%' AS is_update,
-                event_manipulation ILIKE '%DELETE%' AS is_delete,
-                event_manipulation ILIKE '%TRUNCATE%' AS is_truncate,
+                bool_or(event_manipulation ILIKE '%UPDATE%') AS is_update,
+                bool_or(event_manipulation ILIKE '%DELETE%') AS is_delete,
+                bool_or(event_manipulation ILIKE '%TRUNCATE%') AS is_truncate,
                 action_timing as timing,
-                event_manipulation ILIKE '%INSERT%' AS is_insert,
+                bool_or(event_manipulation ILIKE '%INSERT%') AS is_insert,
                 action_statement as function_name,
                 action_statement as function_definition,
                 action_statement as action_statement
             FROM information_schema.triggers
-            WHERE event_object_schema NOT IN ('{ignorePostgisSpatialSchema}', '{ignorePgCatalogSchema}', '{ignorePgToastSchema}', '{ignoreGstInformationSchema}');
+            WHERE event_object_schema NOT IN ('{ignorePostgisSpatialSchema}', '{ignorePgCatalogSchema}', '{ignorePgToastSchema}', '{ignoreGstInformationSchema}')
+            GROUP BY trigger_name, event_object_schema, event_object_table, action_timing, action_statement;
             """;
 
         using var connection = Connection();
@@ -781,7 +782,21 @@ internal class PostgresMetadataExplorer : BaseMetadataExplorer, IMetadataExplore
         if (MetadataOptions.SkipObjectExistenceCheck)
             return null;
 
-        return " DROP ";
+        return " IF NOT EXISTS ";
+    }
+
+    private static string GetSequenceName(string columnDefault)
+    {
+        var parts = columnDefault.Split('"');
+
+        if (parts.Length > 1)
+            return parts[1];
+
+        // nextval('orders_id_seq'::regclass) gives orders_id_seq, and a schema prefix is dropped.
+        var start = columnDefault.IndexOf('\'') + 1;
+        var name = columnDefault.Substring(start, columnDefault.IndexOf('\'', start) - start);
+
+        return name.Substring(name.LastIndexOf('.') + 1);
     }
 
     private string GetUniqueForIndex(IndexMetadata index)
@@ -1043,17 +1058,17 @@ internal class PostgresMetadataExplorer : BaseMetadataExplorer, IMetadataExplore
         var tableName = GetTableFullname(table, true);
         string separator;
 
-        // Each sequence behind a nextval default is dropped first. Its name is the text between
+        // Each sequence behind a nextval default is dropped first. When quoted, its name is the text between
         // the first pair of double quotes: nextval('"orders_id_seq"'::regclass) splits into
         // "nextval('", "orders_id_seq" and "'::regclass)", so element 1 is the name.
         foreach (var columndefault in table.Columns.Where(x => x.ColumnDefault?.Contains("nextval") ?? false))
         {
-            var column = columndefault.ColumnDefault.Split('"', StringSplitOptions.None);
+            var column = GetSequenceName(columndefault.ColumnDefault);
 
-            result.AppendLine($"DROP {DropIfExists()} SEQUENCE {BeginQuote}{columndefault.SchemaName}{EndQuote}.{BeginQuote}{column[1]}{EndQuote} {BoundarySep}");
+            result.AppendLine($"DROP SEQUENCE{AlterIfExists()} {BeginQuote}{columndefault.SchemaName}{EndQuote}.{BeginQuote}{column}{EndQuote} {BoundarySep}");
         }
 
-        result.AppendLine($"{this.DropIfExists()} TABLE {tableName}{BoundarySep}");
+        result.AppendLine($"CREATE TABLE{this.DropIfExists()} {tableName}");
         separator = "(";
 
         // separator starts as "(", so the first column opens the column list and every later entry
@@ -1148,13 +1163,13 @@ internal class PostgresMetadataExplorer : BaseMetadataExplorer, IMetadataExplore
 
         foreach (var provisionalColumn in table.Columns.Where(x => x.ColumnDefault?.Contains("nextval") ?? false))
         {
-            provisionalDataType = provisionalColumn.ColumnDefault.Split('"')[1];
+            provisionalDataType = GetSequenceName(provisionalColumn.ColumnDefault);
 
-            result.AppendLine($"DROP {DropIfExists()} SEQUENCE {BeginQuote}{provisionalColumn.SchemaName}{EndQuote}.{BeginQuote}{provisionalDataType}{EndQuote} {BoundarySep}");
+            result.AppendLine($"DROP SEQUENCE{AlterIfExists()} {BeginQuote}{provisionalColumn.SchemaName}{EndQuote}.{BeginQuote}{provisionalDataType}{EndQuote} {BoundarySep}");
         }
 
 
-        result.AppendLine($"{this.DropIfExists()} TABLE {tableName}{BoundarySep}");
+        result.AppendLine($"CREATE TABLE{this.DropIfExists()} {tableName}");
         string separator = "(";
 
         foreach (var constraint in table.Constraints)
@@ -1167,9 +1182,9 @@ internal class PostgresMetadataExplorer : BaseMetadataExplorer, IMetadataExplore
                     var column = table.Columns.FirstOrDefault(x => x.ColumnName == columns[i]);
                     // Identity is generated only for tables without a sequence default, so a key
                     // backed by an existing sequence keeps its own default.
-                    if (column.IsPrimaryKey && string.IsNullOrWhiteSpace(provisionalDataType))
+                    if (column.IsPrimaryKey && string.IsNullOrWhiteSpace(provisionalDataType) && (column.DataType?.ToLowerInvariant() is "int2" or "int4" or "int8" or "smallint" or "integer" or "bigint"))
                     {
-                        result.AppendLine($"{separator}{BeginQuote}{column.ColumnName}{EndQuote} {column.DataType} GENERATED BY DEFAULT AS IDENTITY PRIMARY KEY");
+                        result.AppendLine($"{separator}{BeginQuote}{column.ColumnName}{EndQuote} {column.DataType} GENERATED BY DEFAULT AS IDENTITY");
 
                     }
                     else
@@ -1686,8 +1701,8 @@ internal class PostgresMetadataExplorer : BaseMetadataExplorer, IMetadataExplore
 
         // The UPDATE fills destination rows whose integrity value matches a source row. The INSERT
         // then adds source rows that have no match, so every source value reaches the destination.
-        result.Append($"UPDATE {destinationTableFullName} SET {BeginQuote}{destinationColumnName}{EndQuote} = {BeginQuote}{sourceColumn.ColumnName}{EndQuote} FROM {sourceTableFullName} WHERE {BeginQuote}{destinationIntegrityColumn.ColumnName}{EndQuote} = {BeginQuote}{sourceIntegrityColumn.ColumnName}{EndQuote}{BoundarySep}");
-        result.Append($"INSERT INTO {destinationTableFullName} ({BeginQuote}{destinationIntegrityColumn.ColumnName}{EndQuote}, {BeginQuote}{destinationColumnName}{EndQuote}) SELECT {BeginQuote}{sourceIntegrityColumn.ColumnName}{EndQuote}, {BeginQuote}{sourceColumn.ColumnName}{EndQuote} FROM {sourceTableFullName} WHERE NOT EXISTS (SELECT 1 FROM {destinationTableFullName} WHERE {BeginQuote}{destinationIntegrityColumn.ColumnName}{EndQuote} = {BeginQuote}{sourceIntegrityColumn.ColumnName}{EndQuote} AND {BeginQuote}{destinationIntegrityColumn.ColumnName}{EndQuote} IS NOT NULL){BoundarySep}");
+        result.Append($"UPDATE {destinationTableFullName} __dst SET {BeginQuote}{destinationColumnName}{EndQuote} = __src.{BeginQuote}{sourceColumn.ColumnName}{EndQuote} FROM {sourceTableFullName} __src WHERE __dst.{BeginQuote}{destinationIntegrityColumn.ColumnName}{EndQuote} = __src.{BeginQuote}{sourceIntegrityColumn.ColumnName}{EndQuote}{BoundarySep}");
+        result.Append($"INSERT INTO {destinationTableFullName} ({BeginQuote}{destinationIntegrityColumn.ColumnName}{EndQuote}, {BeginQuote}{destinationColumnName}{EndQuote}) SELECT __src.{BeginQuote}{sourceIntegrityColumn.ColumnName}{EndQuote}, __src.{BeginQuote}{sourceColumn.ColumnName}{EndQuote} FROM {sourceTableFullName} __src WHERE NOT EXISTS (SELECT 1 FROM {destinationTableFullName} __dst WHERE __dst.{BeginQuote}{destinationIntegrityColumn.ColumnName}{EndQuote} = __src.{BeginQuote}{sourceIntegrityColumn.ColumnName}{EndQuote} AND __dst.{BeginQuote}{destinationIntegrityColumn.ColumnName}{EndQuote} IS NOT NULL){BoundarySep}");
 
         if (!MetadataOptions.SkipObjectExistenceCheck)
         {
@@ -1721,7 +1736,7 @@ internal class PostgresMetadataExplorer : BaseMetadataExplorer, IMetadataExplore
         {
             // With SkipSchemaName the referenced table is left unqualified and resolved through
             // search_path.
-            string refTableSchemaStr = MetadataOptions.SkipSchemaName ? null : (BeginQuote + constraint.SchemaName + EndQuote + ".");
+            string refTableSchemaStr = MetadataOptions.SkipSchemaName ? null : (BeginQuote + constraint.RefTableSchema + EndQuote + ".");
             result.Append($"ALTER TABLE {tableName} ADD CONSTRAINT {BeginQuote}{constraint.ConstraintName}{EndQuote} {constraint.ConstraintType} ({constraint.GetColumnsString()}) REFERENCES {refTableSchemaStr}{BeginQuote}{constraint.RefTable}{EndQuote} ({BeginQuote}{constraint.RefColumn}{EndQuote}){BoundarySep}");
         }
         else if (constraint.ConstraintType == CHECK)
@@ -1945,7 +1960,7 @@ internal class PostgresMetadataExplorer : BaseMetadataExplorer, IMetadataExplore
     {
         var tableName = GetTableFullname(storedProcedure, true);
 
-        var result = $"DROP {AlterIfExists()} {tableName}({GetCommaSeparatedArgumentTypes(storedProcedure.ArgumentTypes)}){BoundarySep}";
+        var result = $"DROP PROCEDURE{AlterIfExists()} {tableName}({GetCommaSeparatedArgumentTypes(storedProcedure.ArgumentTypes)}){BoundarySep}";
 
         this.OnUpdateScriptPartCreated(UpdateScriptType.DropStoredProcedure, storedProcedure, result);
 
