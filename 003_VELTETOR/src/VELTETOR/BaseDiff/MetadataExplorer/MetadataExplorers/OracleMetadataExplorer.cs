@@ -176,6 +176,7 @@ SELECT
       WHEN c.data_type IN ('CHAR', 'NCHAR') THEN c.data_type || '(' || c.data_length || ')'
       WHEN c.data_type = 'NUMBER' THEN 
             CASE 
+                WHEN c.data_precision IS NULL THEN c.data_type
                 WHEN c.data_scale > 0 THEN c.data_type || '(' || c.data_precision || ',' || c.data_scale || ')'
                 ELSE c.data_type || '(' || c.data_precision || ')'
             END
@@ -376,6 +377,7 @@ JOIN all_cons_columns col
     AND cons.table_name = col.table_name
 LEFT JOIN all_constraints rcons
     ON cons.r_constraint_name = rcons.constraint_name
+    AND cons.r_owner = rcons.owner
 LEFT JOIN all_cons_columns rcol
     ON rcons.constraint_name = rcol.constraint_name
     AND rcons.owner = rcol.owner
@@ -647,7 +649,7 @@ WHERE
 SELECT
     {(MetadataOptions.IgnoreSchema_Oracle_Systems ? "owner" : "USER")} AS table_schema,
     view_name AS table_name,
-    dbms_metadata.get_ddl('VIEW', view_name) AS view_definition
+    dbms_metadata.get_ddl('VIEW', view_name{(MetadataOptions.IgnoreSchema_Oracle_Systems ? ", owner" : null)}) AS view_definition
 FROM
     {(MetadataOptions.IgnoreSchema_Oracle_Systems ? "all_views" : "user_views")}
 WHERE view_name NOT LIKE 'MVIEW_%'
@@ -821,15 +823,15 @@ END;
         {
             // Contains("nextval") is case-sensitive, so a default written with NEXTVAL is not
             // picked up. Example: the default "ORDERS_SEQ".nextval splits on the double quote into
-            // "", ORDERS_SEQ and .nextval, so parts[1] is the bare sequence name. A default
-            // containing nextval but no double quote yields a single part, and parts[1] throws
+            // "", ORDERS_SEQ and .nextval, so parts[^2] is the bare sequence name. A default
+            // containing nextval but no double quote yields a single part, and parts[^2] throws
             // IndexOutOfRangeException.
             string[] parts = column.ColumnDefault.Split('\"');
             if (!MetadataOptions.SkipObjectExistenceCheck)
             {
                 sb.AppendLine($"""
 BEGIN
-    EXECUTE IMMEDIATE 'CREATE SEQUENCE {BeginQuote}{parts[1]}{EndQuote}';
+    EXECUTE IMMEDIATE 'CREATE SEQUENCE {BeginQuote}{parts[^2]}{EndQuote}';
 EXCEPTION
     WHEN OTHERS THEN
         IF SQLCODE != -955 THEN RAISE; END IF;
@@ -839,7 +841,7 @@ END;
             }
             else
             {
-                sb.AppendLine($"CREATE SEQUENCE {BeginQuote}{parts[1]}{EndQuote};");
+                sb.AppendLine($"CREATE SEQUENCE {BeginQuote}{parts[^2]}{EndQuote};");
             }
         }
         if (!MetadataOptions.SkipObjectExistenceCheck)
@@ -943,20 +945,22 @@ END;
     }
     protected override string GenerateCreateScriptWithColumnScriptsSeparately(TableMetadata table)
     {
+        if (!table.Constraints.Any(i => i.ConstraintType == CONSTRAINT_TYPE_PRIMARY_KEY))
+            return GenerateCreateScriptSimple(table);
         var sb = new StringBuilder();
         var undoSb = new StringBuilder();
         string tableFullName = GetTableFullname(table, true);
         // if table has column with default value from sequence
         foreach (ColumnMetadata column in table.Columns.Where(i => i.ColumnDefault?.Contains("nextval") == true))
         {
-            // Same rule as in GenerateCreateScriptSimple: parts[1] is the text between the first
+            // Same rule as in GenerateCreateScriptSimple: parts[^2] is the text between the last
             // pair of double quotes, and a default without a double quote throws.
             string[] parts = column.ColumnDefault.Split('\"');
             if (!MetadataOptions.SkipObjectExistenceCheck)
             {
                 sb.AppendLine($"""
 BEGIN
-    EXECUTE IMMEDIATE 'CREATE SEQUENCE {BeginQuote}{parts[1]}{EndQuote}';
+    EXECUTE IMMEDIATE 'CREATE SEQUENCE {BeginQuote}{parts[^2]}{EndQuote}';
 EXCEPTION
     WHEN OTHERS THEN
         IF SQLCODE != -955 THEN RAISE; END IF;
@@ -966,7 +970,7 @@ END;
             }
             else
             {
-                sb.AppendLine($"CREATE SEQUENCE {BeginQuote}{parts[1]}{EndQuote};");
+                sb.AppendLine($"CREATE SEQUENCE {BeginQuote}{parts[^2]}{EndQuote};");
             }
         }
         if (!MetadataOptions.SkipObjectExistenceCheck)
@@ -1243,7 +1247,7 @@ END;
         {
             sb.AppendLine($"""
 BEGIN
-    EXECUTE IMMEDIATE 'ALTER TABLE {tableFullname} ADD {BeginQuote}{column.ColumnName}{EndQuote} {column.DataType} {(column.IsNullable ? "NULL" : "NOT NULL")}{(!string.IsNullOrWhiteSpace(column.ColumnDefault) ? " DEFAULT " + column.ColumnDefault : null)}';
+    EXECUTE IMMEDIATE 'ALTER TABLE {tableFullname} ADD {BeginQuote}{column.ColumnName}{EndQuote} {column.DataType} {(column.IsNullable ? "NULL" : "NOT NULL")}{(!string.IsNullOrWhiteSpace(column.ColumnDefault) ? " DEFAULT " + column.ColumnDefault.Replace("'", "''") : null)}';
 EXCEPTION
     WHEN OTHERS THEN
         IF SQLCODE != -1430 THEN RAISE; END IF;
@@ -1266,7 +1270,7 @@ END;
         {
             sb.AppendLine($"""
 BEGIN
-    EXECUTE IMMEDIATE 'ALTER TABLE {tableFullname} MODIFY ({BeginQuote}{column.ColumnName}{EndQuote} {column.DataType} {(column.IsNullable ? "NULL" : "NOT NULL")}){(!string.IsNullOrWhiteSpace(column.ColumnDefault) ? " DEFAULT " + column.ColumnDefault : null)}';
+    EXECUTE IMMEDIATE 'ALTER TABLE {tableFullname} MODIFY ({BeginQuote}{column.ColumnName}{EndQuote} {column.DataType}{(!string.IsNullOrWhiteSpace(column.ColumnDefault) ? " DEFAULT " + column.ColumnDefault.Replace("'", "''") : null)} {(column.IsNullable ? "NULL" : "NOT NULL")})';
 EXCEPTION
     WHEN OTHERS THEN
         IF SQLCODE != -1430 THEN RAISE; END IF;
@@ -1275,7 +1279,7 @@ END;
 """);
         }
         else
-            sb.AppendLine($"ALTER TABLE {tableFullname} MODIFY ({BeginQuote}{column.ColumnName}{EndQuote} {column.DataType} {(column.IsNullable ? "NULL" : "NOT NULL")}){(!string.IsNullOrWhiteSpace(column.ColumnDefault) ? " DEFAULT " + column.ColumnDefault : null)};");
+            sb.AppendLine($"ALTER TABLE {tableFullname} MODIFY ({BeginQuote}{column.ColumnName}{EndQuote} {column.DataType}{(!string.IsNullOrWhiteSpace(column.ColumnDefault) ? " DEFAULT " + column.ColumnDefault : null)} {(column.IsNullable ? "NULL" : "NOT NULL")});");
         string result = sb.ToString();
         OnUpdateScriptPartCreated(UpdateScriptType.AlterColumn, column, result);
         return result;
@@ -1295,7 +1299,7 @@ BEGIN
     EXECUTE IMMEDIATE 'ALTER TABLE {tableFullname} DROP COLUMN {BeginQuote}{column.ColumnName}{EndQuote} {DROP_CASCADE} CONSTRAINTS';
 EXCEPTION
     WHEN OTHERS THEN
-        IF SQLCODE != -1430 THEN RAISE; END IF;
+        IF SQLCODE != -904 THEN RAISE; END IF;
 END;
 /
 """);
@@ -1555,7 +1559,7 @@ BEGIN
     EXECUTE IMMEDIATE '{constraintString.Replace("'", "''")}';
 EXCEPTION
     WHEN OTHERS THEN 
-        IF SQLCODE != -2260 THEN RAISE; END IF; 
+        IF SQLCODE NOT IN (-2260, -2264, -2275) THEN RAISE; END IF; 
 END;
 /
 """);
@@ -1675,7 +1679,7 @@ END;
             // BEGIN ... END. CREATE OR REPLACE overwrites a trigger of the same name.
             sb.AppendLine($"""
 BEGIN
-    EXECUTE IMMEDIATE 'CREATE OR REPLACE TRIGGER {BeginQuote}{trigger.TriggerName}{EndQuote} {trigger.Timing} {GetTriggerEventList(trigger)} ON {tableFullname} FOR EACH ROW BEGIN {trigger.Definition} END;';
+    EXECUTE IMMEDIATE 'CREATE OR REPLACE TRIGGER {BeginQuote}{trigger.TriggerName}{EndQuote} {trigger.Timing} {GetTriggerEventList(trigger)} ON {tableFullname} FOR EACH ROW BEGIN {trigger.Definition?.Replace("'", "''")} END;';
 EXCEPTION
     WHEN OTHERS THEN
         IF SQLCODE != -4080 THEN RAISE; END IF;
@@ -1835,7 +1839,7 @@ END;
             // here.
             sb.AppendLine($"""
 BEGIN
-    EXECUTE IMMEDIATE 'CREATE OR REPLACE VIEW {tableFullname} AS {view.Definition?.Replace("'", "''")}';
+    EXECUTE IMMEDIATE '{view.Definition?.Replace("'", "''")}';
 EXCEPTION
     WHEN OTHERS THEN
         IF SQLCODE != -942 THEN RAISE; END IF;
@@ -1846,8 +1850,7 @@ END;
         else
         {
             sb.Append($"""
-CREATE OR REPLACE VIEW {tableFullname} AS
-  {view.Definition}
+{view.Definition}
 """);
         }
         string result = sb.ToString();
