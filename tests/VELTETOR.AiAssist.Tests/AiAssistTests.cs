@@ -42,6 +42,9 @@ public sealed class AiAssistTests(AiServerFixture server) : IClassFixture<AiServ
         Assert.Equal(
             [(AiChatRole.You, "first question"), (AiChatRole.Ai, first), (AiChatRole.You, "second question"), (AiChatRole.Ai, second)],
             client.ChatHistory.Entries.Select(e => (e.Role, e.Content)));
+
+        // A one-off question after those turns still carries its schema snippet.
+        Assert.Contains("Question:\nthird question\n\nDatabase schema:\nt(id int)", await client.CompleteAsync("third question", "t(id int)", Ct));
     }
 
     [Theory]

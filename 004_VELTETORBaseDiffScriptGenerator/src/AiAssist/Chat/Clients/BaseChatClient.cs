@@ -95,6 +95,7 @@ internal abstract class BaseChatClient : IAiChatClient, IDisposable {
             string content = historyMessages[i].Content;
 
             if (i == historyMessages.Count - 1 && role == "user" &&
+                string.IsNullOrWhiteSpace(extraUserMessage) &&
                 !string.IsNullOrWhiteSpace(schemaSnippet)) {
 
                 content = BuildUserContent(content, schemaSnippet);
@@ -104,9 +105,7 @@ internal abstract class BaseChatClient : IAiChatClient, IDisposable {
         }
 
         if (!string.IsNullOrWhiteSpace(extraUserMessage)) {
-            string question = historyMessages.Count - start == 0
-                ? BuildUserContent(extraUserMessage!, schemaSnippet)
-                : extraUserMessage!;
+            string question = BuildUserContent(extraUserMessage!, schemaSnippet);
 
             result.Add(("user", question));
         }
