@@ -89,7 +89,7 @@ public static class SqlDialectTranslationPrompts
                 + "as for a completely new PostgreSQL table or function, apply the latest PostgreSQL-specific requirements as helpers.\r\n"
                 + "Regular identifiers without quotes must be in lowercase, but if it already exists with quotes, it takes precedence.\r\n"
                 + "CREATE TABLE must include an explicit PRIMARY KEY when feasible, keep generated columns in the format GENERATED ALWAYS AS identity, and mirror required columns with NOT NULL where appropriate.\r\n"
-                + "For table/function creation, use CREATE OR REPLACE TABLE/FUNCTION style where applicable.\r\n"
+                + "For function creation, use CREATE OR REPLACE FUNCTION style where applicable; for tables use plain CREATE TABLE (PostgreSQL has no CREATE OR REPLACE TABLE).\r\n"
                 + "CLR utility types (SqlString/SqlInt32/SqlDateTime/SqlGuid/...) are SQL Server-only; rewrite target usage as native PostgreSQL types.",
             DatabaseType.MSSQL =>
                 "\r\n\r\nTARGET GUARDRAILS (SQL Server/T-SQL):\r\n"
@@ -116,7 +116,7 @@ public static class SqlDialectTranslationPrompts
         => dialect switch
         {
             DatabaseType.PostgreSQL =>
-                "\r\n\r\nRequested objects rule: generate PostgreSQL-native requested objects (for example: requested materialized views or requested indexes) only when the input requests VS_Ref_/ViewSync/materialized-view targets; Pivotal DMV source directives still translate to native PostgreSQL objects.\r\nRequested materialized views in PostgreSQL use: CREATE MATERIALIZED VIEW ... COMPRESSION = 'auto', WITH NO DATA when appropriate; indexes as standard CREATE INDEX in a new batch.\r\n",
+                "\r\n\r\nRequested objects rule: generate PostgreSQL-native requested objects (for example: requested materialized views or requested indexes) only when the input requests VS_Ref_/ViewSync/materialized-view targets; Pivotal DMV source directives still translate to native PostgreSQL objects.\r\nRequested materialized views in PostgreSQL use: CREATE MATERIALIZED VIEW ... WITH NO DATA when appropriate; indexes as standard CREATE INDEX in a new batch.\r\n",
             DatabaseType.MSSQL =>
                 "\r\n\r\nRequested objects rule: generate SQL Server-native requested objects (for example: requested NON-CLUSTERED or otherwise non-standard indexes) only when the input requests VS_Ref_-style targets. Pivotal DMV source directives should still translate to native SQL Server objects.\r\n",
             DatabaseType.MySQL =>
