@@ -8,6 +8,7 @@ public sealed class SqlResponseParserTests
     [InlineData("Here:\n```sql\nSELECT 1;\n```\nand\n```sql\nSELECT 2;\n```", "SELECT 1;")]
     [InlineData("```SQL\nSELECT 1;\n```", "SELECT 1;")]
     [InlineData("```\nSELECT 1;\n```", "SELECT 1;")]
+    [InlineData("```postgresql\nSELECT 1;\n```", "SELECT 1;")]
     [InlineData("```sql\nSELECT 1;", "SELECT 1;")]
     [InlineData("  SELECT 1;  ", "SELECT 1;")]
     [InlineData("   ", "")]

@@ -8,12 +8,12 @@ public static class SqlResponseParser
 {
     /// <summary>
     /// The lazy quantifier stops at the first closing fence, so only the first fenced block is
-    /// returned; the optional "sql" tag is matched case-insensitively and Singleline lets the body
-    /// span lines.
+    /// returned; an optional language tag on the fence line (or an inline "sql" tag) is skipped,
+    /// matched case-insensitively, and Singleline lets the body span lines.
     /// </summary>
     private static readonly Regex CodeFenceRegex =
         new(
-            @"```(?:sql)?\s*(?<sql>.*?)```",
+            @"```(?:[\w+#.-]*[ \t]*\r?\n|sql)?\s*(?<sql>.*?)```",
             RegexOptions.Singleline | RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
 
     public static string ExtractSql(string response)
