@@ -50,5 +50,20 @@ namespace VELTETOR.MetadataExplorer.Tests
             Assert.Contains("DROP TABLE", drop);
             Assert.Contains(tableName, drop);
         }
+
+        [Theory]
+        [InlineData(DatabaseType.MSSQL)]
+        [InlineData(DatabaseType.Oracle)]
+        public void CreateScript_ColumnsSeparately_TableWithoutPrimaryKey_KeepsItsColumns(DatabaseType databaseType)
+        {
+            var explorer = MetadataExplorerFactory.GetMetadataExplorer(new DatabaseConnection { DatabaseType = databaseType, ServerName = "localhost", DatabaseName = "db", Login = "u", Password = "p" }, new MetadataOptions { CreateScriptWithColumnDefinitionScriptsSeparately = true, SkipObjectExistenceCheck = true });
+            var table = BuildTable(explorer);
+            table.Constraints = [table.Constraints[1]];
+
+            string create = explorer.GenerateCreateScript(table);
+
+            // Without a key the columns go into CREATE TABLE itself, not after an empty column list.
+            Assert.Matches("CREATE TABLE [^)]*customer_id", create);
+        }
     }
 }

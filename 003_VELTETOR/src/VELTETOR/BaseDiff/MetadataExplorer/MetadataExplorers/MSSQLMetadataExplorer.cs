@@ -1256,6 +1256,11 @@ END");
         /// </summary>
         protected override string GenerateCreateScriptWithColumnScriptsSeparately(TableMetadata table)
         {
+            if (!table.Constraints.Any(c => c.ConstraintType == CONSTRAINT_TYPE_PRIMARY_KEY))
+            {
+                return this.GenerateCreateScriptSimple(table);
+            }
+
             var sql = new StringBuilder();
             var insertSql = new StringBuilder();
 
