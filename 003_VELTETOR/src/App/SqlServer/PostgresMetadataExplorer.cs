@@ -777,7 +777,7 @@ internal class PostgresMetadataExplorer : BaseMetadataExplorer, IMetadataExplore
         return " IF EXISTS ";
     }
 
-    private string DropIfExists()
+    private string IfNotExists()
     {
         if (MetadataOptions.SkipObjectExistenceCheck)
             return null;
@@ -1063,12 +1063,12 @@ internal class PostgresMetadataExplorer : BaseMetadataExplorer, IMetadataExplore
         // "nextval('", "orders_id_seq" and "'::regclass)", so element 1 is the name.
         foreach (var columndefault in table.Columns.Where(x => x.ColumnDefault?.Contains("nextval") ?? false))
         {
-            var column = GetSequenceName(columndefault.ColumnDefault);
+            var sequenceName = GetSequenceName(columndefault.ColumnDefault);
 
-            result.AppendLine($"DROP SEQUENCE{AlterIfExists()} {BeginQuote}{columndefault.SchemaName}{EndQuote}.{BeginQuote}{column}{EndQuote} {BoundarySep}");
+            result.AppendLine($"DROP SEQUENCE{AlterIfExists()} {BeginQuote}{columndefault.SchemaName}{EndQuote}.{BeginQuote}{sequenceName}{EndQuote} {BoundarySep}");
         }
 
-        result.AppendLine($"CREATE TABLE{this.DropIfExists()} {tableName}");
+        result.AppendLine($"CREATE TABLE{this.IfNotExists()} {tableName}");
         separator = "(";
 
         // separator starts as "(", so the first column opens the column list and every later entry
@@ -1169,7 +1169,7 @@ internal class PostgresMetadataExplorer : BaseMetadataExplorer, IMetadataExplore
         }
 
 
-        result.AppendLine($"CREATE TABLE{this.DropIfExists()} {tableName}");
+        result.AppendLine($"CREATE TABLE{this.IfNotExists()} {tableName}");
         string separator = "(";
 
         foreach (var constraint in table.Constraints)
@@ -1448,7 +1448,7 @@ internal class PostgresMetadataExplorer : BaseMetadataExplorer, IMetadataExplore
         string result;
 
         result = $"""
-            ALTER TABLE {tableName} ADD COLUMN{DropIfExists()} {BeginQuote}{column.ColumnName}{EndQuote} {column.DataType} {(!string.IsNullOrWhiteSpace(column.Collation) ? " COLLATE " + column.Collation + " " : null)}{(column.IsNullable ? "NULL" : "NOT NULL")}{(!string.IsNullOrWhiteSpace(column.ColumnDefault) ? " DEFAULT " + column.ColumnDefault : null)}{BoundarySep}
+            ALTER TABLE {tableName} ADD COLUMN{IfNotExists()} {BeginQuote}{column.ColumnName}{EndQuote} {column.DataType} {(!string.IsNullOrWhiteSpace(column.Collation) ? " COLLATE " + column.Collation + " " : null)}{(column.IsNullable ? "NULL" : "NOT NULL")}{(!string.IsNullOrWhiteSpace(column.ColumnDefault) ? " DEFAULT " + column.ColumnDefault : null)}{BoundarySep}
             """;
 
         this.OnUpdateScriptPartCreated(UpdateScriptType.CreateColumn, column, result);
@@ -1848,7 +1848,7 @@ internal class PostgresMetadataExplorer : BaseMetadataExplorer, IMetadataExplore
         string tableName = GetTableFullname(index, true);
         string result;
 
-        result = $"CREATE {GetUniqueForIndex(index)} INDEX{DropIfExists()} {BeginQuote}{index.IndexName}{EndQuote} ON {tableName} ({index.GetColumnsString()}){BoundarySep}";
+        result = $"CREATE {GetUniqueForIndex(index)} INDEX{IfNotExists()} {BeginQuote}{index.IndexName}{EndQuote} ON {tableName} ({index.GetColumnsString()}){BoundarySep}";
 
         this.OnUpdateScriptPartCreated(UpdateScriptType.CreateIndex, index, result);
 
