@@ -96,7 +96,8 @@ public class CompareViewTests
         var server = PgTestDatabase.ServerConnectionString;
         var panel = new DatabaseSelectionViewModel { DatabaseType = DatabaseType.PostgreSQL, ServerName = server.Host, Port = (uint)server.Port, Login = server.Username, Password = server.Password };
         var logFolder = Path.Combine(Path.GetDirectoryName(AppSettingsStorage.GetSettingsFilePath())!, "Log");
-        string[] LogLines() => Directory.GetFiles(logFolder).SelectMany(File.ReadAllLines).Where(line => line.Contains("DatabaseSelectionViewModel.LoadDatabaseNamesAsync")).ToArray();
+        // Entry lines only: the stack trace under each entry names the method too.
+        string[] LogLines() => Directory.GetFiles(logFolder).SelectMany(File.ReadAllLines).Where(line => line.Contains(": DatabaseSelectionViewModel.LoadDatabaseNamesAsync")).ToArray();
         int before = LogLines().Length;
 
         panel.OnDatabaseNamesFocus();
