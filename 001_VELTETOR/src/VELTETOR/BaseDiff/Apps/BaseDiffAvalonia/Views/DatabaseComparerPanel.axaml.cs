@@ -373,9 +373,9 @@ public partial class DatabaseComparerPanel : UserControl
             {
                 // Converts pixels to a 1-based line, clamped to the target document. For example,
                 // y = 100 with a 16 px line gives line 7.
-                var zz = Math.Clamp(1 + (int)(yTarget / schemaLineHeight),
+                var targetLine = Math.Clamp(1 + (int)(yTarget / schemaLineHeight),
                     1, destination.Document?.LineCount ?? 1);
-                destination.ScrollToLine(zz);
+                destination.ScrollToLine(targetLine);
             }
         }
         finally
@@ -434,12 +434,12 @@ public partial class DatabaseComparerPanel : UserControl
     {
         // The probe line is the second visible line. For example, y = 160 with a 16 px line gives
         // line 12, clamped to the document.
-        var producerLineConvergence = Math.Clamp(
+        var producerProbeLine = Math.Clamp(
             2 + (int)(yProdOben / producerLineHeight),
             1,
             producerDoc.LineCount);
 
-        var marker = BackwardsFindLastMigrationMarker(producerDoc, producerLineConvergence);
+        var marker = BackwardsFindLastMigrationMarker(producerDoc, producerProbeLine);
         if (marker == null)
             return null;
 
@@ -465,13 +465,13 @@ public partial class DatabaseComparerPanel : UserControl
 
     private static (int line, string marker)? BackwardsFindLastMigrationMarker(
         AvaloniaEdit.Document.TextDocument erzeugerDocument,
-        int producerLineConvergence)
+        int producerProbeLine)
     {
         // Scans upward from the probe line to line 1. The first line that contains any marker
         // wins.
-        for (var lzNr = producerLineConvergence; lzNr >= 1; lzNr--)
+        for (var lineNumber = producerProbeLine; lineNumber >= 1; lineNumber--)
         {
-            var zeile = erzeugerDocument.GetLineByNumber(lzNr);
+            var zeile = erzeugerDocument.GetLineByNumber(lineNumber);
             var zeilenText = erzeugerDocument.GetText(zeile.Offset, zeile.Length);
             foreach (var typ in DateiTypenReihenfolge)
             {
@@ -480,7 +480,7 @@ public partial class DatabaseComparerPanel : UserControl
                 if (!zeilenText.Contains(typ, StringComparison.OrdinalIgnoreCase))
                     continue;
 
-                return (lzNr, typ);
+                return (lineNumber, typ);
             }
         }
 
