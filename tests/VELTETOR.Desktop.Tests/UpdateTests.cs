@@ -3,6 +3,7 @@ using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Infrastructure.Settings;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Infrastructure.Updates;
+using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Infrastructure.Updates.Model;
 using VELTETOR.BaseDiff.Apps.BaseDiffAvalonia.Views;
 
 namespace VELTETOR.Desktop.Tests;
@@ -68,5 +69,20 @@ public class UpdateTests : IClassFixture<UpdateFeedFixture>
         // A manual check (Help > Check for updates) still finds the ignored version.
         var manual = await UpdateChecker.CheckForUpdatesAsync(showDialogAutomatically: false, owner);
         Assert.Equal("2.1.0", manual?.updateInfo.LatestVersion);
+    }
+
+    [AvaloniaFact]
+    public void Download_OverPlainHttpFromAnotherHost_IsRejectedBeforeAnyRequest()
+    {
+        var dialog = new UpdateDialog(new UpdateInfo { LatestVersion = "2.1.0" }, "http://updates.invalid/BaseDiff-2.1.0-setup-x64.exe");
+        dialog.Show();
+        string before = dialog.FindControl<TextBlock>("DownloadInfo")!.Text!;
+
+        Click(dialog, "DownloadButton");
+
+        // The installer would be run after the download, so it is not fetched without https.
+        Assert.True(dialog.FindControl<Button>("DownloadButton")!.IsEnabled);
+        Assert.Equal(before, dialog.FindControl<TextBlock>("DownloadInfo")!.Text);
+        dialog.Close();
     }
 }

@@ -88,5 +88,40 @@ namespace VELTETOR.MetadataExplorer.Tests
                 Assert.Contains(copyObjects, copyObject => metadataObject.Equals(copyObject));
             }
         }
+
+        [Fact]
+        public void CreateScript_ColumnsSeparately_UuidKeyCollatedColumnAndPercentComment_RunOnAnEmptyDatabase()
+        {
+            using var original = new PgTestDatabase("""
+                CREATE TABLE public.tag (id uuid NOT NULL, code text COLLATE "C" NOT NULL, CONSTRAINT tag_pk PRIMARY KEY (id));
+                """);
+            var explorer = MetadataExplorerFactory.GetMetadataExplorer(original.Connection, new MetadataOptions { CreateScriptWithColumnDefinitionScriptsSeparately = true });
+            var table = explorer.GetDatabaseStructure().Single().Tables.Single();
+
+            // A uuid key gets no identity; the collation name keeps its case; RAISE takes a percent
+            // sign in the comment as text.
+            using var copy = new PgTestDatabase();
+            copy.Execute(string.Join(Environment.NewLine,
+                explorer.GetBeginPartOfUpdateScript(), explorer.GetCommentScript("Import rows LIKE 'a%'"), explorer.GenerateCreateScript(table), explorer.GetEndPartOfUpdateScript()));
+
+            var copyTable = MetadataExplorerFactory.GetMetadataExplorer(copy.Connection, new MetadataOptions()).GetDatabaseStructure().Single().Tables.Single();
+            Assert.Equal("uuid", copyTable.Columns.Single(column => column.ColumnName == "id").DataType);
+            Assert.Equal("C", copyTable.Columns.Single(column => column.ColumnName == "code").Collation);
+        }
+
+        [Fact]
+        public void ColumnChangeDataTypeScript_PrimaryKeyOfATableWithRows_KeepsTheValues()
+        {
+            using var database = new PgTestDatabase("CREATE TABLE public.item (id integer NOT NULL, CONSTRAINT item_pkey PRIMARY KEY (id)); INSERT INTO public.item VALUES (1), (2), (3);");
+            var explorer = MetadataExplorerFactory.GetMetadataExplorer(database.Connection, new MetadataOptions());
+            var id = explorer.GetDatabaseStructure().Single().Tables.Single().Columns.Single();
+
+            database.Execute(string.Join(Environment.NewLine,
+                explorer.GetBeginPartOfUpdateScript(), explorer.GenerateColumnChangeDataTypeScript(id, "bigint"), explorer.GetEndPartOfUpdateScript()));
+
+            var rows = explorer.ExecuteQuery("SELECT id, pg_typeof(id)::text AS type FROM public.item ORDER BY id").Rows.Cast<System.Data.DataRow>();
+            Assert.Equal([1L, 2L, 3L], rows.Select(row => (long)row["id"]));
+            Assert.All(rows, row => Assert.Equal("bigint", row["type"]));
+        }
     }
 }

@@ -728,10 +728,10 @@ internal class PostgresMetadataExplorer : BaseMetadataExplorer, IMetadataExplore
                 case "float8":
                 case "real":
                 case "float4":
-                    // Strips every non-digit character and turns an empty result into NULL before
-                    // the cast. 'ID-042' becomes '042' and then 42, and 'n/a' becomes NULL instead
-                    // of failing the cast.
-                    result = $"NULLIF(REGEXP_REPLACE({BeginQuote}{columnName}{EndQuote}, '[^0-9]', '', 'g'), '')::{columnDestination.DataType}";
+                    // Trims the text and turns an empty result into NULL before the cast, so signs,
+                    // decimal points and true/false words keep their meaning; text that is no
+                    // value of the type fails the cast.
+                    result = $"NULLIF(TRIM({BeginQuote}{columnName}{EndQuote}), '')::{columnDestination.DataType}";
                     break;
                 default:
                     result = $"{BeginQuote}{columnName}{EndQuote}::{columnDestination.DataType}";

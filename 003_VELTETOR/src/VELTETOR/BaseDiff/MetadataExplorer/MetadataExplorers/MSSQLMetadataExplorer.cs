@@ -193,7 +193,7 @@ SELECT
             THEN t.name + '(max)'
         WHEN t.name IN ('nvarchar', 'nchar') AND c.max_length = -1
             THEN t.name + '(max)'
-        WHEN t.name IN ('varchar', 'char', 'varbinary')
+        WHEN t.name IN ('varchar', 'char', 'varbinary', 'binary')
             THEN t.name + '(' + CAST(c.max_length AS VARCHAR) + ')'
         WHEN t.name IN ('nvarchar', 'nchar')
             THEN t.name + '(' + CAST(c.max_length / 2 AS VARCHAR) + ')'
@@ -247,7 +247,7 @@ LEFT JOIN (
     WHERE kc.type = 'PK'
 ) pk ON c.object_id = pk.object_id AND c.column_id = pk.column_id
 -- FK
-LEFT JOIN sys.foreign_key_columns fk
+LEFT JOIN (SELECT DISTINCT parent_object_id, parent_column_id FROM sys.foreign_key_columns) fk
     ON c.object_id = fk.parent_object_id AND c.column_id = fk.parent_column_id
 WHERE 1=1
     {ignoreSchema_MSSQL_Guest}
@@ -323,7 +323,7 @@ SELECT
     ic.key_ordinal
 FROM
     sys.indexes i
-    INNER JOIN sys.index_columns ic ON i.object_id = ic.object_id AND i.index_id = ic.index_id
+    INNER JOIN sys.index_columns ic ON i.object_id = ic.object_id AND i.index_id = ic.index_id AND ic.is_included_column = 0
     INNER JOIN sys.columns c ON ic.object_id = c.object_id AND ic.column_id = c.column_id
     INNER JOIN sys.tables t ON i.object_id = t.object_id
     INNER JOIN sys.schemas s ON t.schema_id = s.schema_id
@@ -446,6 +446,7 @@ LEFT JOIN
 LEFT JOIN 
     sys.foreign_key_columns fkc 
     ON fkc.constraint_object_id = fk.object_id
+    AND fkc.parent_column_id = COLUMNPROPERTY(OBJECT_ID(QUOTENAME(tc.TABLE_SCHEMA) + '.' + QUOTENAME(tc.TABLE_NAME)), kcu.COLUMN_NAME, 'ColumnId')
 LEFT JOIN 
     sys.columns rc 
     ON rc.object_id = fkc.referenced_object_id 
@@ -806,9 +807,10 @@ JOIN
 
             foreach (string name in pgReserved)
             {
-                // Whole-word and case-insensitive, so "key > 0" becomes "[key] > 0" but "keys" is
-                // left alone. With SkipQuotes the quotes are null and the word is unchanged.
-                expr = Regex.Replace(expr, $@"\b{name}\b", this.BeginQuote + name + this.EndQuote, RegexOptions.IgnoreCase);
+                // Whole-word and case-insensitive, so "key > 0" becomes "[key] > 0" but "keys" and
+                // an already bracketed "[key]" are left alone. With SkipQuotes the quotes are null
+                // and the word is unchanged.
+                expr = Regex.Replace(expr, $@"(?<!\[)\b{name}\b(?!\])", this.BeginQuote + name + this.EndQuote, RegexOptions.IgnoreCase);
             }
 
             return expr;
@@ -1552,7 +1554,9 @@ END");
             {
                 sql.AppendLine($"IF EXISTS (SELECT 1 FROM sys.columns WHERE name = '{column.ColumnName}' AND object_id = OBJECT_ID('{this.GetTableFullname(column, false)}'))");
             }
-            sql.Append($"ALTER TABLE {tableFullname} ALTER COLUMN {this.BeginQuote}{column.ColumnName}{this.EndQuote} {column.DataType} {(!string.IsNullOrWhiteSpace(column.Collation) ? "COLLATE " + column.Collation + " " : null)}{(!string.IsNullOrWhiteSpace(column.IdentityDefinition) ? column.IdentityDefinition + " " : null)}{(column.IsNullable ? "NULL" : "NOT NULL")}{this.NormalizePgColumnDefault(column.ColumnDefault)}");
+            // ALTER COLUMN takes no IDENTITY or DEFAULT clause, so only type, collation and
+            // nullability are written.
+            sql.Append($"ALTER TABLE {tableFullname} ALTER COLUMN {this.BeginQuote}{column.ColumnName}{this.EndQuote} {column.DataType} {(!string.IsNullOrWhiteSpace(column.Collation) ? "COLLATE " + column.Collation + " " : null)}{(column.IsNullable ? "NULL" : "NOT NULL")}");
             if (this.MetadataOptions.Skip_MSSQL_GoBatchSeparator == false)
             {
                 sql.AppendLine();
@@ -1749,23 +1753,24 @@ DECLARE @cols_{uniqueId} NVARCHAR(MAX)
 
 -- ----------------
 ");
-            // Existing PRIMARY KEY and FOREIGN KEY constraints get the "_OLD_BASEDIFF" suffix
-            // first. Constraint names must be unique within a schema, so the new table can then be
-            // created with the original names.
+            // Existing constraints get the "_OLD_BASEDIFF" suffix first. Constraint names must be
+            // unique within a schema, so the new table can then be created with the original
+            // names.
             foreach (var constraint in oldTableMetadata.Constraints)
             {
-                if (constraint.ConstraintType == CONSTRAINT_TYPE_PRIMARY_KEY)
+                if (constraint.ConstraintType == CONSTRAINT_TYPE_PRIMARY_KEY || constraint.ConstraintType == "UNIQUE")
                 {
                     sql.AppendLine($@"IF EXISTS (SELECT 1 FROM sys.key_constraints WHERE name = '{constraint.ConstraintName}' AND parent_object_id = OBJECT_ID('{constraint.SchemaName}.{constraint.TableName}'))
 EXEC sp_rename '{constraint.SchemaName}.{constraint.TableName}.{constraint.ConstraintName}', '{constraint.ConstraintName}{tableNameOld}'
 ");
                 }
-                else if (constraint.ConstraintType == CONSTRAINT_TYPE_FOREIGN_KEY)
+                else
                 {
-                    // sp_rename receives the bare constraint name here, with object type 'OBJECT'.
-                    // The primary key branch above passes schema.table.constraint instead.
-                    sql.AppendLine($@"IF EXISTS (SELECT 1 FROM sys.foreign_keys WHERE name = '{constraint.ConstraintName}' AND parent_object_id = OBJECT_ID('{constraint.SchemaName}.{constraint.TableName}'))
-EXEC sp_rename '{constraint.ConstraintName}', '{constraint.ConstraintName}{tableNameOld}', 'OBJECT'
+                    // Foreign keys and check constraints: sp_rename receives schema.constraint
+                    // here, with object type 'OBJECT'. The key branch above passes
+                    // schema.table.constraint instead.
+                    sql.AppendLine($@"IF EXISTS (SELECT 1 FROM sys.objects WHERE name = '{constraint.ConstraintName}' AND parent_object_id = OBJECT_ID('{constraint.SchemaName}.{constraint.TableName}'))
+EXEC sp_rename '{constraint.SchemaName}.{constraint.ConstraintName}', '{constraint.ConstraintName}{tableNameOld}', 'OBJECT'
 ");
                 }
             }
@@ -1798,9 +1803,9 @@ EXEC sp_rename '{constraint.ConstraintName}', '{constraint.ConstraintName}{table
                 {
                     item.TableName = oldTableMetadata.TableName;
                 }
-                // All GO separators are split out and joined back with newlines. A GO would end
-                // the batch and drop the @sql_/@cols_ variables declared above.
-                sql.AppendLine($@"{string.Join(Environment.NewLine, column.Explorer.GenerateCreateScript(oldTableMetadata).Split(MSSQLMetadataExplorer.GO))}
+                // All GO separator lines are split out and joined back with newlines. A GO would
+                // end the batch and drop the @sql_/@cols_ variables declared above.
+                sql.AppendLine($@"{string.Join(Environment.NewLine, Regex.Split(column.Explorer.GenerateCreateScript(oldTableMetadata), $@"(?m)^{MSSQLMetadataExplorer.GO}\r?$"))}
 ");
             }
             finally
@@ -2189,16 +2194,10 @@ BEGIN");
                     sql.AppendLine($"IF OBJECT_ID('{trigger.SchemaName}.{trigger.TriggerName}', 'TR') IS NULL");
                 }
             }
-            if (this.MetadataOptions.SkipSchemaName)
-            {
-                // The stored definition is placed between "AS BEGIN SET NOCOUNT ON" and "END". The
-                // events come from GetTriggerEventList, for example "AFTER INSERT, UPDATE".
-                sql.Append($"CREATE TRIGGER {this.BeginQuote}{trigger.TriggerName}{this.EndQuote} ON {this.BeginQuote}{trigger.TableName}{this.EndQuote} {trigger.Timing} {this.GetTriggerEventList(trigger)} AS BEGIN SET NOCOUNT ON {trigger.Definition} END");
-            }
-            else
-            {
-                sql.Append($"CREATE TRIGGER {this.BeginQuote}{trigger.SchemaName}{this.EndQuote}.{this.BeginQuote}{trigger.TriggerName}{this.EndQuote} ON {this.BeginQuote}{trigger.SchemaName}{this.EndQuote}.{this.BeginQuote}{trigger.TableName}{this.EndQuote} {trigger.Timing} {this.GetTriggerEventList(trigger)} AS BEGIN SET NOCOUNT ON {trigger.Definition} END");
-            }
+            // sys.sql_modules.definition holds the full CREATE TRIGGER text, so it is written as
+            // stored; after an existence check it runs through EXEC, as CREATE TRIGGER must
+            // start its batch.
+            sql.Append(this.MetadataOptions.SkipObjectExistenceCheck ? trigger.Definition : $"EXEC(N'{trigger.Definition?.Replace("'", "''")}')");
             if (this.MetadataOptions.Skip_MSSQL_GoBatchSeparator == false)
             {
                 sql.AppendLine();
@@ -2259,7 +2258,9 @@ BEGIN");
                 sql.AppendLine($"IF OBJECT_ID('{this.GetTableFullname(function, false)}', '{function.FunctionType}') IS NULL");
             }
             // sys.sql_modules.definition holds the full CREATE text, so it is written as stored.
-            sql.Append($"{function.Definition}");
+            // After an existence check it runs through EXEC, as CREATE FUNCTION must start its
+            // batch.
+            sql.Append(this.MetadataOptions.SkipObjectExistenceCheck ? function.Definition : $"EXEC(N'{function.Definition?.Replace("'", "''")}')");
             if (this.MetadataOptions.Skip_MSSQL_GoBatchSeparator == false)
             {
                 sql.AppendLine();
@@ -2325,7 +2326,7 @@ BEGIN");
             {
                 sql.AppendLine($"IF OBJECT_ID('{this.GetTableFullname(storedProcedure, false)}', 'P') IS NULL");
             }
-            sql.Append($"{storedProcedure.Definition}");
+            sql.Append(this.MetadataOptions.SkipObjectExistenceCheck ? storedProcedure.Definition : $"EXEC(N'{storedProcedure.Definition?.Replace("'", "''")}')");
             if (this.MetadataOptions.Skip_MSSQL_GoBatchSeparator == false)
             {
                 sql.AppendLine();
@@ -2449,10 +2450,10 @@ BEGIN");
                 sql.AppendLine($"-- {tableFullname}");
                 try
                 {
-                    // IDENTITY_INSERT is switched on so identity values from the source are
-                    // inserted unchanged. The OFF line is appended in finally so it always pairs
-                    // with ON.
-                    sql.AppendLine($"SET IDENTITY_INSERT {tableFullname} ON");
+                    // IDENTITY_INSERT is switched on, for a table with an identity column, so
+                    // identity values from the source are inserted unchanged. The OFF line is
+                    // appended in finally so it always pairs with ON.
+                    sql.AppendLine($"IF OBJECTPROPERTY(OBJECT_ID('{tableFullname}'), 'TableHasIdentity') = 1 SET IDENTITY_INSERT {tableFullname} ON");
                     foreach (DataRow row in dataTable.Rows)
                     {
                         var valuesList = dataTable.Columns.Cast<DataColumn>().Select(c => FormatInsertSqlLiteral(row[c])).ToList();
@@ -2473,7 +2474,7 @@ BEGIN");
                 }
                 finally
                 {
-                    sql.AppendLine($"SET IDENTITY_INSERT {tableFullname} OFF");
+                    sql.AppendLine($"IF OBJECTPROPERTY(OBJECT_ID('{tableFullname}'), 'TableHasIdentity') = 1 SET IDENTITY_INSERT {tableFullname} OFF");
                 }
             }
             sql.AppendLine();

@@ -274,8 +274,9 @@ ORDER BY c.column_id
                                             'PDBADMIN')
                 """;
             }
-            // Because of the inner join with all_constraints, only indexes that some constraint
-            // uses are returned. One row comes back per index column.
+            // The outer join with all_constraints also returns indexes that no constraint uses;
+            // their constraint type is NULL. One row comes back per index column, in column
+            // order.
             using (var command = new Oracle.ManagedDataAccess.Client.OracleCommand($@"
 SELECT
     ind.index_name,
@@ -289,12 +290,13 @@ JOIN all_ind_columns col
     ON ind.index_name = col.index_name
     AND ind.table_owner = col.table_owner
     AND ind.table_name = col.table_name
-JOIN all_constraints cons
+LEFT JOIN all_constraints cons
     ON cons.index_name = ind.index_name
     AND cons.owner = ind.table_owner
 WHERE 1=1
     {optionalSchemaFilter}
     --AND ind.table_owner NOT IN ('SYS', 'SYSTEM')
+ORDER BY col.column_position
 ", connection))
             {
                 using var reader = command.ExecuteReader();
@@ -304,7 +306,7 @@ WHERE 1=1
                     string? columnName = reader.GetString(1);
                     // all_indexes reports uniqueness as UNIQUE or NONUNIQUE.
                     bool isUnique = reader.GetString(2) == "UNIQUE";
-                    bool isPrimaryKey = reader.GetString(3) == "P";
+                    bool isPrimaryKey = !reader.IsDBNull(3) && reader.GetString(3) == "P";
                     string? schemaName = reader.GetString(4);
                     string? tableName = reader.GetString(5);
 

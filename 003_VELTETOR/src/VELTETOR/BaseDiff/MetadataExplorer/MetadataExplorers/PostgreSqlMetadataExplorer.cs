@@ -365,6 +365,7 @@ ORDER BY n.nspname, c.relname, a.attnum
                 {filter_pg_catalog}
                 {filter_pg_toast}
                 {filter_information_schema}
+            ORDER BY k.ord
 ", connection))
 				{
 					using (NpgsqlDataReader reader = sqlQueryCommand.ExecuteReader())
@@ -1178,8 +1179,9 @@ WHERE
 			{
 				// RAISE is PL/pgSQL, so this text is only valid between the DO $$ ... BEGIN
 				// written by GetBeginPartOfUpdateScript and the END $$ written by
-				// GetEndPartOfUpdateScript. Single quotes are doubled, e.g. it's becomes it''s.
-				sb.AppendLine($"RAISE NOTICE '{comment?.Replace("'", "''")}';");
+				// GetEndPartOfUpdateScript. Single quotes are doubled, e.g. it's becomes it''s, and
+				// percent signs too, as RAISE reads a single % as a parameter placeholder.
+				sb.AppendLine($"RAISE NOTICE '{comment?.Replace("'", "''").Replace("%", "%%")}';");
 			}
 
 			return sb.ToString();
@@ -1366,7 +1368,7 @@ END $$;");
 			string sql_column_comma = "    ";
 			foreach (ColumnMetadata columnMetadata in table.Columns)
 			{
-				sbCreateObject.AppendLine(@$"{sql_column_comma}{BeginQuote}{columnMetadata.ColumnName}{EndQuote} {columnMetadata.DataType} {(string.IsNullOrWhiteSpace(columnMetadata.Collation) == false ? ("COLLATE " + columnMetadata.Collation + " ") : null)}{(columnMetadata.IsNullable ? "NULL" : CONSTRAINT_TYPE_NOT_NULL)}{(string.IsNullOrWhiteSpace(columnMetadata.ColumnDefault) == false ? " DEFAULT " + columnMetadata.ColumnDefault : null)}");
+				sbCreateObject.AppendLine(@$"{sql_column_comma}{BeginQuote}{columnMetadata.ColumnName}{EndQuote} {columnMetadata.DataType} {(string.IsNullOrWhiteSpace(columnMetadata.Collation) == false ? ("COLLATE " + BeginQuote + columnMetadata.Collation + EndQuote + " ") : null)}{(columnMetadata.IsNullable ? "NULL" : CONSTRAINT_TYPE_NOT_NULL)}{(string.IsNullOrWhiteSpace(columnMetadata.ColumnDefault) == false ? " DEFAULT " + columnMetadata.ColumnDefault : null)}");
 				sql_column_comma = "  , ";
 			}
 
@@ -1490,16 +1492,17 @@ END $$;");
 						string columnName = columns[i];
 						ColumnMetadata columnMetadata = table.Columns.FirstOrDefault(i => i.ColumnName == columnName);
 
-						if (columnMetadata.IsPrimaryKey && string.IsNullOrWhiteSpace(pkSequenceName)) // pkSequenceName could come from the primary key is defined on 2 or more columns
+						if (columnMetadata.IsPrimaryKey && string.IsNullOrWhiteSpace(pkSequenceName) && columnMetadata.DataType is "smallint" or "integer" or "bigint") // pkSequenceName could come from the primary key is defined on 2 or more columns
 						{
-							// Used only when no nextval sequence was found. GENERATED ALWAYS
+							// Used only when no nextval sequence was found, and only for the
+							// integer types that an identity column can have. GENERATED ALWAYS
 							// rejects explicit values on INSERT unless the statement uses
 							// OVERRIDING SYSTEM VALUE.
 							sbCreateObjectWithComment.AppendLine(@$"{sql_column_comma}{BeginQuote}{columnMetadata.ColumnName}{EndQuote} {columnMetadata.DataType} GENERATED ALWAYS AS IDENTITY");
 						}
 						else
 						{
-							sbCreateObjectWithComment.AppendLine(@$"{sql_column_comma}{BeginQuote}{columnMetadata.ColumnName}{EndQuote} {columnMetadata.DataType} {(string.IsNullOrWhiteSpace(columnMetadata.Collation) == false ? ("COLLATE " + columnMetadata.Collation + " ") : null)}{(columnMetadata.IsNullable ? "NULL" : CONSTRAINT_TYPE_NOT_NULL)}{(string.IsNullOrWhiteSpace(columnMetadata.ColumnDefault) == false ? " DEFAULT " + columnMetadata.ColumnDefault : null)}");
+							sbCreateObjectWithComment.AppendLine(@$"{sql_column_comma}{BeginQuote}{columnMetadata.ColumnName}{EndQuote} {columnMetadata.DataType} {(string.IsNullOrWhiteSpace(columnMetadata.Collation) == false ? ("COLLATE " + BeginQuote + columnMetadata.Collation + EndQuote + " ") : null)}{(columnMetadata.IsNullable ? "NULL" : CONSTRAINT_TYPE_NOT_NULL)}{(string.IsNullOrWhiteSpace(columnMetadata.ColumnDefault) == false ? " DEFAULT " + columnMetadata.ColumnDefault : null)}");
 						}
 
 						sql_column_comma = "  , ";
@@ -1813,7 +1816,7 @@ END $$;");
 		public override string? GenerateCreateScript(ColumnMetadata column)
 		{
 			string columnFullname = GetTableFullname(column);
-			string sql = @$"ALTER TABLE {columnFullname} ADD COLUMN{IF_NOT_EXISTS()} {BeginQuote}{column.ColumnName}{EndQuote} {column.DataType} {(string.IsNullOrWhiteSpace(column.Collation) == false ? ("COLLATE " + column.Collation + " ") : null)}{(column.IsNullable ? "NULL" : CONSTRAINT_TYPE_NOT_NULL)}{(string.IsNullOrWhiteSpace(column.ColumnDefault) == false ? " DEFAULT " + column.ColumnDefault : null)};";
+			string sql = @$"ALTER TABLE {columnFullname} ADD COLUMN{IF_NOT_EXISTS()} {BeginQuote}{column.ColumnName}{EndQuote} {column.DataType} {(string.IsNullOrWhiteSpace(column.Collation) == false ? ("COLLATE " + BeginQuote + column.Collation + EndQuote + " ") : null)}{(column.IsNullable ? "NULL" : CONSTRAINT_TYPE_NOT_NULL)}{(string.IsNullOrWhiteSpace(column.ColumnDefault) == false ? " DEFAULT " + column.ColumnDefault : null)};";
 
 			// Raise update script event
 
@@ -1863,7 +1866,7 @@ END $$;");
 			
 			// Change data type
 
-			sb.AppendLine($"ALTER TABLE {columnFullname} ALTER COLUMN {BeginQuote}{column.ColumnName}{EndQuote} TYPE {column.DataType}{(string.IsNullOrWhiteSpace(column.Collation) == false ? (" COLLATE " + column.Collation) : null)} {usingClause};");
+			sb.AppendLine($"ALTER TABLE {columnFullname} ALTER COLUMN {BeginQuote}{column.ColumnName}{EndQuote} TYPE {column.DataType}{(string.IsNullOrWhiteSpace(column.Collation) == false ? (" COLLATE " + BeginQuote + column.Collation + EndQuote) : null)} {usingClause};");
 
 			// Change nullability
 
@@ -2026,7 +2029,8 @@ THEN");
 			{
 				// Order for a primary key column: drop the key, add the temporary column with the
 				// new type, drop the old column, rename the temporary column to the old name, then
-				// recreate the key on it. The data copy statements are emitted commented out.
+				// recreate the key on it. The values are copied into the temporary column before
+				// SET NOT NULL; the number sequence fill is emitted commented out.
 				sb.Append($@"
   ALTER TABLE {tableFullname} DROP CONSTRAINT IF EXISTS {quoted_constraintPkName};
   ALTER TABLE {tableFullname} ADD COLUMN {quoted_tableColumnTempName} {newDataType} NULL;
@@ -2042,8 +2046,8 @@ THEN");
   -- WHERE t.ctid = sub._ctid;
 
 
-  ---- Try copy data from temporary column {tableFullname}.{quoted_columnName} with old datatype to column {tableFullname}.{quoted_tableColumnTempName}
-  --UPDATE {tableFullname} SET {quoted_tableColumnTempName} = {quoted_columnName}::{newDataType};
+  ---- Copy data from column {tableFullname}.{quoted_columnName} with old datatype to temporary column {tableFullname}.{quoted_tableColumnTempName}
+  UPDATE {tableFullname} SET {quoted_tableColumnTempName} = {quoted_columnName}::{newDataType};
 
 
   ALTER TABLE {tableFullname} ALTER COLUMN {quoted_tableColumnTempName} TYPE {newDataType} USING {quoted_tableColumnTempName}::{newDataType};

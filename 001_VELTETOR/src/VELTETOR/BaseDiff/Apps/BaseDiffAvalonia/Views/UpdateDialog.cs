@@ -231,10 +231,12 @@ public partial class UpdateDialog : Window
         }
     }
 
+    // The installer is run after the download, so it comes over https only; plain http is
+    // taken from this machine alone.
     private static bool IsSafeDownloadScheme(string url)
     {
         return url.StartsWith("https://", StringComparison.OrdinalIgnoreCase)
-            || url.StartsWith("http://", StringComparison.OrdinalIgnoreCase);
+            || (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) && Uri.TryCreate(url, UriKind.Absolute, out var uri) && uri.IsLoopback);
     }
 
     private void SetDownloadInProgress(bool inProgress)
