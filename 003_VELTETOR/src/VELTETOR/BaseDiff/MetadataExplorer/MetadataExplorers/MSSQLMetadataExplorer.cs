@@ -760,15 +760,13 @@ JOIN
         }
         
         /// <summary>
-        /// Lists the events in a fixed INSERT, UPDATE, DELETE order, joined with ", ".
+        /// sys.sql_modules.definition holds the full CREATE text of a trigger, function or
+        /// procedure, so it is written as stored. After an existence check it runs through
+        /// EXEC(N'...') with its quotes doubled, as CREATE must start its batch.
         /// </summary>
-        private string GetTriggerEventList(TriggerMetadata triggerMetadata)
+        private string GetStoredDefinitionScript(string definition)
         {
-            var events = new List<string>();
-            if (triggerMetadata.IsInsert) events.Add("INSERT");
-            if (triggerMetadata.IsUpdate) events.Add("UPDATE");
-            if (triggerMetadata.IsDelete) events.Add("DELETE");
-            return string.Join(", ", events);
+            return this.MetadataOptions.SkipObjectExistenceCheck ? definition : $"EXEC(N'{definition?.Replace("'", "''")}')";
         }
         
         /// <summary>
@@ -2194,10 +2192,7 @@ BEGIN");
                     sql.AppendLine($"IF OBJECT_ID('{trigger.SchemaName}.{trigger.TriggerName}', 'TR') IS NULL");
                 }
             }
-            // sys.sql_modules.definition holds the full CREATE TRIGGER text, so it is written as
-            // stored; after an existence check it runs through EXEC, as CREATE TRIGGER must
-            // start its batch.
-            sql.Append(this.MetadataOptions.SkipObjectExistenceCheck ? trigger.Definition : $"EXEC(N'{trigger.Definition?.Replace("'", "''")}')");
+            sql.Append(this.GetStoredDefinitionScript(trigger.Definition));
             if (this.MetadataOptions.Skip_MSSQL_GoBatchSeparator == false)
             {
                 sql.AppendLine();
@@ -2258,9 +2253,7 @@ BEGIN");
                 sql.AppendLine($"IF OBJECT_ID('{this.GetTableFullname(function, false)}', '{function.FunctionType}') IS NULL");
             }
             // sys.sql_modules.definition holds the full CREATE text, so it is written as stored.
-            // After an existence check it runs through EXEC, as CREATE FUNCTION must start its
-            // batch.
-            sql.Append(this.MetadataOptions.SkipObjectExistenceCheck ? function.Definition : $"EXEC(N'{function.Definition?.Replace("'", "''")}')");
+            sql.Append(this.GetStoredDefinitionScript(function.Definition));
             if (this.MetadataOptions.Skip_MSSQL_GoBatchSeparator == false)
             {
                 sql.AppendLine();
@@ -2326,7 +2319,7 @@ BEGIN");
             {
                 sql.AppendLine($"IF OBJECT_ID('{this.GetTableFullname(storedProcedure, false)}', 'P') IS NULL");
             }
-            sql.Append(this.MetadataOptions.SkipObjectExistenceCheck ? storedProcedure.Definition : $"EXEC(N'{storedProcedure.Definition?.Replace("'", "''")}')");
+            sql.Append(this.GetStoredDefinitionScript(storedProcedure.Definition));
             if (this.MetadataOptions.Skip_MSSQL_GoBatchSeparator == false)
             {
                 sql.AppendLine();
