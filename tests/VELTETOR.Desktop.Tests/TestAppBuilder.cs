@@ -6,6 +6,8 @@ using VELTETOR.Desktop.Tests;
 [assembly: AvaloniaTestApplication(typeof(TestAppBuilder))]
 // The tests share one settings file.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+// One application for the run: rebuilding it for each test races with the render loop (Avalonia headless, PerTest isolation).
+[assembly: AvaloniaTestIsolation(AvaloniaTestIsolationLevel.PerAssembly)]
 
 namespace VELTETOR.Desktop.Tests;
 

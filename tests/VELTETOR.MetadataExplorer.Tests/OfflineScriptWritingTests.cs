@@ -103,6 +103,8 @@ namespace VELTETOR.MetadataExplorer.Tests
             Assert.DoesNotContain("DEFAULT", alter);
             // A word the server already bracketed is not bracketed again.
             Assert.Contains("CHECK (([key]>(0)))", explorer.GenerateCreateScript(check));
+            // A constraint outside the default schema is renamed by its schema-qualified name.
+            Assert.Contains("EXEC sp_rename 'app.orders_key_ck', 'orders_ck', 'OBJECT'", explorer.GenerateRenameScript(check, "orders_ck"));
         }
 
         [Fact]

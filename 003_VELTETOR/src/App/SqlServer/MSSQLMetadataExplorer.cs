@@ -1736,7 +1736,7 @@ insert into {tableFullQualifiedTableNameDestination} ({BeginQuote}{destinationIn
             sb.AppendLine($"if exists(select 1 from sys.objects where name = N'{constraint.ConstraintName}' AND object_id = OBJECT_ID(N'{GetTableFullname(constraint, false)}')) AND NOT exists(select 1 from sys.objects where name = N'{newConstraintName}' AND object_id = OBJECT_ID(N'{GetTableFullname(constraint, false)}'))");
             sb.Append($"{BEGIN_MARKER}");
         }
-        sb.AppendLine($"EXEC sp_rename '{constraint.ConstraintName}', '{newConstraintName}';");
+        sb.AppendLine($"EXEC sp_rename '{constraint.SchemaName}.{constraint.ConstraintName}', '{newConstraintName}';");
         if (!MetadataOptions.Skip_MSSQL_GoBatchSeparator)
             sb.AppendLine(constBatchSeparator_GO);
         sb.AppendLine();

@@ -165,8 +165,8 @@ namespace App.SqlServer
                 if (MetadataOptions.IgnoreSchema_Oracle_Systems)
                 {
                     // The condition starts with "and" because it follows the TEMPORARY filter. It
-                    // leaves out objects owned by the logged-in session user.
-                    ignoreSchemas = "and      SYS_CONTEXT('USERENV', 'SESSION_USER') != OWNER";
+                    // leaves out objects owned by the users that Oracle itself maintains.
+                    ignoreSchemas = "and      OWNER not in (select USERNAME from ALL_USERS where ORACLE_MAINTAINED = 'Y')";
                 }
 
                 using (var cmd = new OracleCommand(
@@ -208,7 +208,7 @@ namespace App.SqlServer
                 {
                     // Unlike the other readers, this filter starts with "where", since the column
                     // query has no other where clause to extend.
-                    ignoreSchemas = "where    SYS_CONTEXT('USERENV', 'SESSION_USER') != sysTabCol.OWNER";
+                    ignoreSchemas = "where    sysTabCol.OWNER not in (select USERNAME from ALL_USERS where ORACLE_MAINTAINED = 'Y')";
                 }
 
                 // DATA_TYPE is composed in SQL. VARCHAR2 gets its length and DECIMAL its precision
@@ -312,8 +312,8 @@ namespace App.SqlServer
                 if (MetadataOptions.IgnoreSchema_Oracle_Systems)
                 {
                     // TABLE_TYPE='TABLE' limits the result to indexes on tables. The optional
-                    // filter leaves out indexes on tables owned by the session user.
-                    ignoreSchemas = "and      SYS_CONTEXT('USERENV', 'SESSION_USER') != sysIndCol.TABLE_OWNER";
+                    // filter leaves out indexes on tables owned by Oracle-maintained users.
+                    ignoreSchemas = "and      sysIndCol.TABLE_OWNER not in (select USERNAME from ALL_USERS where ORACLE_MAINTAINED = 'Y')";
                 }
 
                 // The query returns one row per indexed column, so a multi-column index arrives as
@@ -394,7 +394,7 @@ namespace App.SqlServer
                 {
                     // This text is appended right after the CONSTRAINT_TYPE test in the where
                     // clause.
-                    ignoreSchemas = "and SYS_CONTEXT('USERENV', 'SESSION_USER') != sysConsCol.OWNER";
+                    ignoreSchemas = "and sysConsCol.OWNER not in (select USERNAME from ALL_USERS where ORACLE_MAINTAINED = 'Y')";
                 }
 
                 // REF_TABLE and REF_COLUMN follow a constraint's R_CONSTRAINT_NAME to the
@@ -474,7 +474,7 @@ namespace App.SqlServer
                 string? ignoreSchemas = null;
                 if (MetadataOptions.IgnoreSchema_Oracle_Systems)
                 {
-                    ignoreSchemas = "and      SYS_CONTEXT('USERENV', 'SESSION_USER') != OWNER";
+                    ignoreSchemas = "and      OWNER not in (select USERNAME from ALL_USERS where ORACLE_MAINTAINED = 'Y')";
                 }
 
                 // BASE_OBJECT_TYPE = 'TABLE' leaves out triggers defined on views, schemas or the
@@ -535,7 +535,7 @@ namespace App.SqlServer
                 string? ignoreSchemas = null;
                 if (MetadataOptions.IgnoreSchema_Oracle_Systems)
                 {
-                    ignoreSchemas = "and      SYS_CONTEXT('USERENV', 'SESSION_USER') != OWNER";
+                    ignoreSchemas = "and      OWNER not in (select USERNAME from ALL_USERS where ORACLE_MAINTAINED = 'Y')";
                 }
 
                 // ALL_SOURCE holds stored code one line per row, so each row read here carries a
@@ -585,7 +585,7 @@ namespace App.SqlServer
                 string? ignoreSchemas = null;
                 if (MetadataOptions.IgnoreSchema_Oracle_Systems)
                 {
-                    ignoreSchemas = "and      SYS_CONTEXT('USERENV', 'SESSION_USER') != OWNER";
+                    ignoreSchemas = "and      OWNER not in (select USERNAME from ALL_USERS where ORACLE_MAINTAINED = 'Y')";
                 }
 
                 // Same per-line shape as the function reader, limited to TYPE = 'PROCEDURE'.
@@ -629,7 +629,7 @@ namespace App.SqlServer
                 string? ignoreSchemas = null;
                 if (MetadataOptions.IgnoreSchema_Oracle_Systems)
                 {
-                    ignoreSchemas = "and      SYS_CONTEXT('USERENV', 'SESSION_USER') != OWNER";
+                    ignoreSchemas = "and      OWNER not in (select USERNAME from ALL_USERS where ORACLE_MAINTAINED = 'Y')";
                 }
 
                 // With the option set, the view text comes from TEXT_VC, a VARCHAR2 copy of the

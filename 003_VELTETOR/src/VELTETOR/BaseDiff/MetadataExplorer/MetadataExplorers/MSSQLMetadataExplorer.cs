@@ -2104,8 +2104,8 @@ BEGIN");
                 sql.AppendLine($"IF EXISTS (SELECT 1 FROM sys.objects WHERE name = '{constraint.ConstraintName}' AND parent_object_id = OBJECT_ID('{this.GetTableFullname(constraint, false)}') AND type IN ('C', 'F', 'PK', 'UQ', 'D')) AND NOT EXISTS (SELECT 1 FROM sys.objects WHERE name = '{newConstraintName}' AND parent_object_id = OBJECT_ID('{this.GetTableFullname(constraint, false)}') AND type IN ('C', 'F', 'PK', 'UQ', 'D'))");
                 sql.Append("  ");
             }
-            // sp_rename receives the bare constraint name with type 'OBJECT'.
-            sql.AppendLine($"EXEC sp_rename '{constraint.ConstraintName}', '{newConstraintName}', 'OBJECT'");
+            // sp_rename receives schema.constraint with type 'OBJECT' and the new name without a schema.
+            sql.AppendLine($"EXEC sp_rename '{constraint.SchemaName}.{constraint.ConstraintName}', '{newConstraintName}', 'OBJECT'");
             if (this.MetadataOptions.Skip_MSSQL_GoBatchSeparator == false)
             {
                 sql.AppendLine(MSSQLMetadataExplorer.GO);
