@@ -2441,12 +2441,14 @@ BEGIN");
                 var existenceCheckColumns = ResolveExistenceCheckColumns(dataTable, skipInsertIfExistsColumns);
                 sql.AppendLine();
                 sql.AppendLine($"-- {tableFullname}");
+                // IDENTITY_INSERT is switched only for a table with an identity column.
+                var setIdentityInsert = $"IF OBJECTPROPERTY(OBJECT_ID('{tableFullname}'), 'TableHasIdentity') = 1 SET IDENTITY_INSERT {tableFullname}";
                 try
                 {
-                    // IDENTITY_INSERT is switched on, for a table with an identity column, so
-                    // identity values from the source are inserted unchanged. The OFF line is
-                    // appended in finally so it always pairs with ON.
-                    sql.AppendLine($"IF OBJECTPROPERTY(OBJECT_ID('{tableFullname}'), 'TableHasIdentity') = 1 SET IDENTITY_INSERT {tableFullname} ON");
+                    // IDENTITY_INSERT is switched on so identity values from the source are
+                    // inserted unchanged. The OFF line is appended in finally so it always pairs
+                    // with ON.
+                    sql.AppendLine($"{setIdentityInsert} ON");
                     foreach (DataRow row in dataTable.Rows)
                     {
                         var valuesList = dataTable.Columns.Cast<DataColumn>().Select(c => FormatInsertSqlLiteral(row[c])).ToList();
@@ -2467,7 +2469,7 @@ BEGIN");
                 }
                 finally
                 {
-                    sql.AppendLine($"IF OBJECTPROPERTY(OBJECT_ID('{tableFullname}'), 'TableHasIdentity') = 1 SET IDENTITY_INSERT {tableFullname} OFF");
+                    sql.AppendLine($"{setIdentityInsert} OFF");
                 }
             }
             sql.AppendLine();
